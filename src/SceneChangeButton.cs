@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SceneChangeButton : MonoBehaviour 
+{
+	public void LoadScene(string scenename)
+    {
+		SceneChange.FadeInOut (scenename);
+	}
+}
