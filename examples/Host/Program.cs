@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>Runs the game and reads one command a line from standard input until quit.</summary>
+	public static class Program
+	{
+		public static void Main()
+		{
+			using (Session session = new Session())
+			{
+				string line;
+				while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+				{
+					try { Console.Write(session.Run(line)); }
+					catch (Exception e) { Console.WriteLine("error: " + (e.InnerException ?? e).Message); }
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,34 @@
+// Stand-in for Firebase (Firebase, Firebase.Analytics): its dependencies are always available, and
+// analytics keeps what it is told in memory.
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace Firebase
+{
+	public enum DependencyStatus { Available, UnavailableDisabled, UnavailableInvalid, UnavailableMissing, UnavailablePermission, UnavailableUpdaterequired, UnavailableUpdating, UnavailableOther }
+
+	public class FirebaseApp
+	{
+		public static DependencyStatus CheckDependencies() { return DependencyStatus.Available; }
+		public static Task<DependencyStatus> FixDependenciesAsync() { return Task.FromResult(DependencyStatus.Available); }
+	}
+}
+
+namespace Firebase.Analytics
+{
+	public static class FirebaseAnalytics
+	{
+		public const string UserPropertySignUpMethod = "sign_up_method";
+		public const string EventLogin = "login";
+		public static bool CollectionEnabled { get; private set; }
+		public static string UserId { get; private set; }
+		public static readonly Dictionary<string, string> UserProperties = new Dictionary<string, string>();
+		/// <summary>The events logged, oldest first.</summary>
+		public static readonly List<string> Events = new List<string>();
+
+		public static void SetAnalyticsCollectionEnabled(bool enabled) { CollectionEnabled = enabled; }
+		public static void SetUserProperty(string name, string property) { UserProperties[name] = property; }
+		public static void SetUserId(string userId) { UserId = userId; }
+		public static void LogEvent(string name) { if (CollectionEnabled) Events.Add(name); }
+	}
+}

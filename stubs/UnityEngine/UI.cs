@@ -1,0 +1,40 @@
+// Stand-in for the engine's UI (UnityEngine.UI): Text, Image and InputField hold what they are given.
+namespace UnityEngine.UI
+{
+	public class Graphic : Behaviour
+	{
+		public Color color { get; set; } = Color.white;
+	}
+	public class Text : Graphic
+	{
+		public string text { get; set; } = "";
+	}
+	public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+	public class Image : Graphic
+	{
+		public Sprite sprite { get; set; }
+		public float fillAmount { get; set; } = 1f;
+	}
+	public class InputField : Behaviour
+	{
+		public string text { get; set; } = "";
+	}
+}
+
+namespace UnityEngine.Serialization
+{
+	/// <summary>Keeps a field's data under its former name.</summary>
+	[System.AttributeUsage(System.AttributeTargets.Field)]
+	public sealed class FormerlySerializedAsAttribute : System.Attribute
+	{
+		public FormerlySerializedAsAttribute(string oldName) { }
+	}
+}
+
+namespace UnityEngine.Assertions
+{
+	public static class Assert
+	{
+		public static void IsTrue(bool condition) { if (!condition) throw new System.Exception("Assertion failed"); }
+	}
+}
