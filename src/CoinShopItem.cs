@@ -10,12 +10,12 @@ public class CoinShopItem : MonoBehaviour {
 	[SerializeField] private GameObject descriptionParent;
 	[SerializeField] private List<Sprite> coinSpriteList = new List<Sprite>();
 
-	private JALNEDOR.Purchase.ProductDto p;
+	private CF.Purchase.ProductDto p;
 	/// <summary>
 	/// A null product leaves the item untouched; the object is renamed to the product id so it can
 	/// be found by name.
 	/// </summary>
-	public void Init(JALNEDOR.Purchase.ProductDto p){
+	public void Init(CF.Purchase.ProductDto p){
 		if(p == null){ return; }
 		this.p = p;
 		gameObject.name = p.productId;

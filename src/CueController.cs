@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using JALNEDOR.Json;
+using CF.Json;
 using UnityEngine.UI;
 
 public class CueController : MonoBehaviour

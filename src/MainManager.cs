@@ -635,6 +635,11 @@ public class MainManager : MonoBehaviour, CF.Purchase.IPurchaseListener
 
     private void SetNotification()
     {
+        if (!SaveData.Notification)
+        {
+            return;
+        }
+
         string title = Localization.GetText("notificationT");
         string message1 = Localization.GetText("notification1");
         string message2 = Localization.GetText("notification2");

@@ -75,6 +75,7 @@ public class StageResult : MonoBehaviour
 			else
 			{
 				StageManager.SaveStageStar( StageManager.StageNo, starNum );
+				SaveData.StageClearAddLife();
 				
 				//アイテム解放チェック
 				CheckUnlockItem();
@@ -83,7 +84,7 @@ public class StageResult : MonoBehaviour
 
 		PlaylogManager.SetPlayLogSaveAdd( PlaylogManager.Type.PlayCount, 1, 0 );
 		// The move total is logged only with the clear or failure count; the play count gets 0.
-		PlaylogManager.SetPlayLogSaveAdd( (clear)?PlaylogManager.Type.ClearCount:PlaylogManager.Type.FailureCount, 1, moveNumTotal );
+		PlaylogManager.SetPlayLogSaveAdd( (clear)?PlaylogManager.Type.WinCount:PlaylogManager.Type.LoseCount, 1, moveNumTotal );
 		SoundManager.PlaySe( "result" ); 
 		SoundManager.Volume.Bgm = 0.2f;
 
@@ -148,7 +149,7 @@ public class StageResult : MonoBehaviour
 					//アイテム解放
 					if ( mmpi.id > 0 )
 					{
-						MainManager.InsertHstItem (MainManager.ItemType.MsPoolItemQueue + (int)mmpi.itemType, MainManager.GetPlace.GetStage, SaveData.Coin, SaveData.Coin, mmpi.itemId, StageManager.StageNo, 2);
+						MainManager.InsertHstItem (MainManager.ItemType.Cue + (int)mmpi.itemType, MainManager.GetPlace.GetStage, SaveData.Coin, SaveData.Coin, mmpi.itemId, StageManager.StageNo, 2);
 					}
 				}
 

@@ -6,9 +6,10 @@ using UnityEngine;
 public static class URL
 {
 	/// <summary>
-	/// Every endpoint is built from this base, so changing it moves all server calls.
+	/// Every endpoint is built from this base, so changing it moves all server calls. The setting
+	/// GAME_SERVER_URL replaces it.
 	/// </summary>
-	public static string  AWSMain        { get { return "https://poolmaster.example/PoolMaster"; } }
+	public static string  AWSMain        { get { return System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://poolmaster.example/PoolMaster"; } }
 
 	public static string  Save           { get { return AWSMain   + "/Save/Save"; } } //Serverにセーブ
 	public static string  Restore        { get { return AWSMain   + "/Save/Restore"; } } //Serverからロード

@@ -43,6 +43,8 @@ namespace Host
 				case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), args[0])); return "";
 				case "rest": foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>()) body.Sleep(); return "";
 				case "show": return Show();
+				case "notifications": return string.Concat(CF.LocalNotification.Scheduled.Values.Select(n => n.id + " in " + n.delaySeconds + " s: " + n.title + " / " + n.message + "\n"));
+				case "restore": Server.Users[MainManager.User.GenerateId].restore = true; return "";
 				case "quit": Application.Quit(); return "";
 				default: return "unknown command: " + words[0];
 			}

@@ -1,6 +1,6 @@
 // Stand-in for the engine's asset loading (UnityEngine): Resources reads Resources/<path>.json beside
-// the program (a ScriptableObject's fields, or a prefab's root component types), and JsonUtility
-// fills public and [SerializeField] fields from JSON.
+// the program (a ScriptableObject's fields, or a prefab's root component types) and a text asset from
+// Resources/<path>.txt, and JsonUtility fills public and [SerializeField] fields from JSON.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,7 +22,19 @@ namespace UnityEngine
 			Object found;
 			if (cache.TryGetValue(path, out found) && found) return type.IsInstanceOfType(found) ? found : null;
 			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
-			if (!File.Exists(file)) return null;
+			string textFile = Path.ChangeExtension(file, ".txt");
+			if (type == typeof(TextAsset) && File.Exists(textFile)) found = new TextAsset(File.ReadAllText(textFile));
+			else if (!File.Exists(file)) return null;
+			else found = ReadJson(file, type);
+			if (found == null) return null;
+			found.name = Path.GetFileName(path);
+			cache[path] = found;
+			return type.IsInstanceOfType(found) ? found : null;
+		}
+
+		static Object ReadJson(string file, Type type)
+		{
+			Object found;
 			string json = File.ReadAllText(file);
 			using (JsonDocument doc = JsonDocument.Parse(json))
 			{
@@ -30,7 +42,7 @@ namespace UnityEngine
 				if (doc.RootElement.TryGetProperty("components", out components))
 				{
 					List<Type> types = components.EnumerateArray().Select(e => JsonUtility.FindType(e.GetString())).ToList();
-					found = Engine.BuildPrefab(Path.GetFileName(path), types);
+					found = Engine.BuildPrefab(Path.GetFileNameWithoutExtension(file), types);
 				}
 				else if (typeof(ScriptableObject).IsAssignableFrom(type))
 				{
@@ -39,9 +51,7 @@ namespace UnityEngine
 				}
 				else return null;
 			}
-			found.name = Path.GetFileName(path);
-			cache[path] = found;
-			return type.IsInstanceOfType(found) ? found : null;
+			return found;
 		}
 
 		internal static void Reset() { cache.Clear(); }

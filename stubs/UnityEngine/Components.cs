@@ -9,6 +9,11 @@ namespace UnityEngine
 	public class Texture2D : Texture { }
 	public class Sprite : Object { }
 	public class AudioClip : Object { }
+	public class TextAsset : Object
+	{
+		public TextAsset(string text) { this.text = text; }
+		public string text { get; }
+	}
 	public class Material : Object
 	{
 		public Texture mainTexture { get; set; }

@@ -133,6 +133,14 @@ namespace UnityEngine
 			return go;
 		}
 
+		/// <summary>Adds a component as scene loading does: its empty serialized references filled, the given roots first.</summary>
+		public static Component AddComponent(GameObject go, Type type, List<Component> roots)
+		{
+			Component c = go.AddComponent(type);
+			Fill(c, roots, new List<Component>());
+			return c;
+		}
+
 		/// <summary>Forgets every object, coroutine, scene and cached asset, as a new start of the player.</summary>
 		public static void Reset()
 		{

@@ -1,4 +1,4 @@
-using JALNEDOR.Json;
+using CF.Json;
 using System;
 
 namespace JALNEDOR.FeedBack

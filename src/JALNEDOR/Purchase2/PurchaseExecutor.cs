@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
 using CF.Json;
+using CF.Purchase;
 using CFPurchaseValidation;
 using System;
 

@@ -1,6 +1,6 @@
 using System;
-using JALNEDOR.Json;
-using JALNEDOR.Purchase;
+using CF.Json;
+using CF.Purchase;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Extension;
 
