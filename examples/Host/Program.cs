@@ -3,12 +3,13 @@ using UnityEngine;
 
 namespace Host
 {
-	/// <summary>Runs the game and reads one command a line from standard input until quit.</summary>
+	/// <summary>Starts the game server's stand-in, runs the game and reads one command a line from standard input until quit.</summary>
 	public static class Program
 	{
 		public static void Main()
 		{
-			using (Session session = new Session())
+			using (GameServer.Server server = new GameServer.Server().Start())
+			using (Session session = new Session(server))
 			{
 				string line;
 				while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)

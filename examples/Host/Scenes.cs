@@ -34,7 +34,7 @@ namespace Host
 					Set(Get(Get(Find<MainManager>(roots), "adVideo"), "adLancher"), "adType", AdLauncher.AdType.Rewarded);
 				} } },
 			{ "PracticeSelect", new Entry {
-				roots = new[] { typeof(PracticeSelectManager), typeof(HeaderManager), typeof(AdBanner) },
+				roots = new[] { typeof(MyPoolManager), typeof(PracticeSelectManager), typeof(HeaderManager), typeof(AdBanner) },
 				link = roots =>
 				{
 					Hide(Find<PracticeSelectManager>(roots), "exitDialog");
@@ -62,6 +62,23 @@ namespace Host
 					Scroll(ranking, "dailyInfiniteScroll", ranking.OnUpdateDailyItem, roots);
 					Scroll(ranking, "starInfiniteScroll", ranking.OnUpdateStarItem, roots);
 					Find<ProfileManager>(roots).gameObject.SetActive(false);
+				} } },
+			{ "Game", new Entry {
+				roots = new[] { typeof(MyPoolManager), typeof(StageResult), typeof(SecondRateDialog), typeof(RateDialog), typeof(AdLoading) },
+				link = roots =>
+				{
+					Find<StageResult>(roots).gameObject.SetActive(false);
+					SecondRateDialog second = Find<SecondRateDialog>(roots);
+					RateDialog rate = Find<RateDialog>(roots);
+					Set(second, "rateDialog", rate.gameObject);
+					Set(rate, "rateDialog", rate.gameObject);
+					rate.gameObject.SetActive(false);
+					Hide(second, "dialog1");
+					Hide(second, "dialog2", "inputField");
+					Hide(second, "dialog3");
+					AdLoading adLoading = Find<AdLoading>(roots);
+					Hide(adLoading, "adloadingObject");
+					Set(Get(adLoading, "adLancherResultIntersitital"), "adType", AdLauncher.AdType.Interstitial);
 				} } },
 			{ "Playlog", new Entry {
 				roots = new[] { typeof(MyPoolManager), typeof(PlaylogManager), typeof(AchieveManager), typeof(EscapeManager) },

@@ -11,8 +11,8 @@ using Object = UnityEngine.Object;
 namespace Host
 {
 	/// <summary>
-	/// One run of the game: starts the game server's stand-in and points GAME_SERVER_URL at it, boots the
-	/// engine as the device does, and carries out typed commands.
+	/// One run of the game: points GAME_SERVER_URL at the game server's stand-in, boots the engine as the
+	/// device does, and carries out typed commands.
 	/// </summary>
 	public sealed class Session : IDisposable
 	{
@@ -20,9 +20,9 @@ namespace Host
 		static readonly Assembly game = typeof(SceneChange).Assembly;
 		const BindingFlags Members = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
-		public Session()
+		public Session(GameServer.Server server)
 		{
-			Server = new GameServer.Server().Start();
+			Server = server;
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
 			Application.version = "1.0.0";
 			SceneManager.sceneLoaded += (scene, mode) => Scenes.Build(scene.name);
@@ -106,10 +106,11 @@ namespace Host
 			return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>Quits as the device does: the app pauses, then quits.</summary>
 		public void Dispose()
 		{
+			Engine.Pause(true);
 			Engine.Quit();
-			Server.Dispose();
 		}
 	}
 }

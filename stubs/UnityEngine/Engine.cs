@@ -26,6 +26,8 @@ namespace UnityEngine
 		public static bool QuitRequested { get; internal set; }
 		internal static int frame;
 		internal static bool inFrame;
+		/// <summary>Above zero while objects are built: nothing wakes until the building ends.</summary>
+		static int asleep;
 
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -108,19 +110,15 @@ namespace UnityEngine
 		public static List<Component> Build(IEnumerable<Type> rootTypes, Action<List<Component>> link = null)
 		{
 			List<Component> roots = new List<Component>();
-			foreach (Type type in rootTypes)
+			asleep++;
+			try
 			{
-				GameObject go = new GameObject(type.Name, true);
-				go.active = false;
-				roots.Add(go.AddComponent(type));
+				foreach (Type type in rootTypes) roots.Add(new GameObject(type.Name, true).AddComponent(type));
+				foreach (Component c in roots) Fill(c, roots, new List<Component>());
+				if (link != null) link(roots);
 			}
-			foreach (Component c in roots) Fill(c, roots, new List<Component>());
-			if (link != null) link(roots);
-			foreach (Component c in roots)
-			{
-				c.gameObject.active = true;
-				ActivationChanged(c.gameObject, false);
-			}
+			finally { asleep--; }
+			foreach (Component c in roots) ActivationChanged(c.gameObject, false);
 			return roots;
 		}
 
@@ -216,7 +214,7 @@ namespace UnityEngine
 				if (c.gameObject.GetComponent(r.type) == null) c.gameObject.AddComponent(r.type);
 			if (mb == null || c.gameObject.engineScene == null) return;
 			behaviours.Add(mb);
-			if (c.gameObject.activeInHierarchy) Wake(mb);
+			if (c.gameObject.activeInHierarchy && asleep == 0) Wake(mb);
 		}
 
 		static void Wake(MonoBehaviour mb)
@@ -245,7 +243,7 @@ namespace UnityEngine
 
 		internal static void ActivationChanged(GameObject go, bool wasActive)
 		{
-			if (go.engineScene == null || go.destroyed) return;
+			if (go.engineScene == null || go.destroyed || asleep > 0) return;
 			bool now = go.activeInHierarchy;
 			if (now == wasActive) return;
 			foreach (MonoBehaviour mb in Subtree(go).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList())
@@ -259,7 +257,7 @@ namespace UnityEngine
 		internal static void EnabledChanged(Behaviour b)
 		{
 			MonoBehaviour mb = b as MonoBehaviour;
-			if (mb == null || mb.gameObject.engineScene == null || !mb.gameObject.activeInHierarchy) return;
+			if (mb == null || mb.gameObject.engineScene == null || !mb.gameObject.activeInHierarchy || asleep > 0) return;
 			if (mb.enabled) Wake(mb);
 			else if (mb.enabledCalled)
 			{
