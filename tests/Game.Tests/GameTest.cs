@@ -34,6 +34,8 @@ namespace Game.Tests
 			Engine.Reset();
 			Engine.Step = 0.02f;
 			UnityEngine.Purchasing.UnityPurchasing.Paying = false;
+			AppLovin.Shown.Clear();
+			Firebase.Analytics.FirebaseAnalytics.Events.Clear();
 			if (initial == null)
 			{
 				initial = new Dictionary<FieldInfo, object>();

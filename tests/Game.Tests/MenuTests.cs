@@ -72,6 +72,69 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OutOfLivesTheDialogSellsLivesForCoinsOrOneForAVideo()
+		{
+			ToStageSelect();
+			SaveData.Life = 0;
+			Find<StageSelect>().Play();
+			HeaderManager header = Find<HeaderManager>();
+			Assert.True(Field<GameObject>(header, "lifeRecoveryDialog").activeSelf);
+
+			header.BuyLife();
+			Assert.Equal(SaveData.BuyLifeNum, SaveData.Life);
+			Assert.Equal(0, SaveData.Coin);
+			header.OpenLifeRecoveryDialog();
+			header.BuyLife();
+			Assert.Equal(SaveData.BuyLifeNum, SaveData.Life);
+			Assert.True(Field<GameObject>(header, "coinShopDialog").activeSelf);
+
+			Until(() => MainManager.Instance.VideoReadey());
+			header.WatchVideo();
+			Until(() => SaveData.Life == SaveData.BuyLifeNum + 1);
+			Assert.Equal("rewarded", AppLovin.Shown.Last());
+			Assert.False(Field<GameObject>(header, "lifeRecoveryDialog").activeSelf);
+		}
+
+		[Fact]
+		public void HelpOpensOnceForEachTypeAndAlwaysFromSettings()
+		{
+			ToStageSelect();
+			HelpManager help = MainManager.Instance.helpManager;
+			GameObject dialog = Field<GameObject>(help, "helpDialog");
+			Assert.True(dialog.activeSelf);
+			bool closed = false;
+			Assert.True(help.Show(HelpManager.Type.Ball8, true, () => closed = true));
+			help.Close();
+			Assert.True(closed);
+			Assert.False(help.Show(HelpManager.Type.Ball8, true, null));
+
+			SceneChange.FadeInOut("Setting");
+			WaitScene("Setting");
+			Find<SettingManager>().ShowHelp();
+			Assert.True(dialog.activeSelf);
+			Assert.Contains("helpDialog/helpText: Pull back and release", Show());
+		}
+
+		[Fact]
+		public void TheMenuShowsABanner()
+		{
+			ToMenu();
+			Until(() => AppLovin.Shown.Contains("banner"));
+		}
+
+		[Fact]
+		public void BackKeyGoesBackAScene()
+		{
+			ToStageSelect();
+			Input.PressKey(KeyCode.Escape);
+			WaitScene("PracticeSelect");
+			GameObject exit = Field<GameObject>(Find<PracticeSelectManager>(), "exitDialog");
+			Session.Run("key Escape");
+			Engine.Frame();
+			Assert.True(exit.activeSelf);
+		}
+
+		[Fact]
 		public void StageSelectShowsTheLatestStageAndListsUnfinishedOnes()
 		{
 			ToMenu();
@@ -97,9 +160,15 @@ namespace Game.Tests
 			Until(() => StageManager.DailyStageList.Count == 3);
 			Find<StageSelect>().SetDaily(true);
 			Assert.Contains("dailyStage/dailyPlayText: FREE\n", Show());
+			DailyStageButton second = UnityEngine.Object.FindObjectsOfType<DailyStageButton>()[1];
+			second.Tap();
+			Assert.Equal(2, StageManager.DailyStageNo);
+			Assert.Contains("dailyStage/dailyStageNoText: DailyStage 2\n", Show());
+			Assert.Equal(Field<Color>(second, "onColor"), Field<Image>(second, "buttonImage").color);
 			Find<StageSelect>().Play();
 			Assert.Equal(10, SaveData.Life);
-			Assert.Equal(1, StageManager.GetDailyPlayCount(0));
+			Assert.Equal(1, StageManager.GetDailyPlayCount(1));
+			Assert.Equal(2, StageManager.GetStageData().stageNo);
 			WaitScene("Game");
 
 			SceneChange.FadeInOut("StageSelect");
@@ -136,6 +205,32 @@ namespace Game.Tests
 			Until(() => StageManager.DailyEventId > 0);
 			ranking.ShowDailyRanking(true);
 			Until(() => RankingRow("Rival") != null && Field<Text>(RankingRow("Rival"), "scoreText").text == "2500");
+		}
+
+		[Fact]
+		public void RankingScrollMovesRowsPastTheEndToTheOtherEnd()
+		{
+			for (int i = 1; i <= 20; i++)
+				Server.Users["p" + i] = new GameServer.UserRecord { generateId = "p" + i, publicId = "p" + i, name = "Player" + i, starNum = 100 - i };
+			ToMenu();
+			SaveData.Name = "Me";
+			Find<PracticeSelectManager>().SceneStageSelect();
+			WaitScene("StageSelect");
+			Find<RankingManager>().ShowStarRanking(true);
+			Until(() => RankingRow("Player1") != null);
+			Assert.Null(RankingRow("Player12"));
+
+			InfiniteScroll scroll = Field<InfiniteScroll>(Find<RankingManager>(), "starInfiniteScroll");
+			RectTransform content = Field<RectTransform>(scroll, "content");
+			content.anchoredPosition = new Vector2(0f, scroll.itemScale * 5.5f);
+			Engine.Frame();
+			Assert.Null(RankingRow("Player5"));
+			Assert.Equal("12", Field<Text>(RankingRow("Player12"), "rankText").text);
+
+			content.anchoredPosition = Vector2.zero;
+			Engine.Frame();
+			Assert.NotNull(RankingRow("Player1"));
+			Assert.Null(RankingRow("Player12"));
 		}
 
 		DailyRankingItem RankingRow(string name)
