@@ -26,7 +26,7 @@ namespace Host
 		{
 			{ "Boot", new Entry { roots = new Type[0] } },
 			{ "Title", new Entry {
-				roots = new[] { typeof(MainManager), typeof(ServerController), typeof(MyPoolManager), typeof(GeneralController), typeof(MarketInduction), typeof(TitleManager) },
+				roots = new[] { typeof(MainManager), typeof(MenuControllerGenerator), typeof(ServerController), typeof(MyPoolManager), typeof(GeneralController), typeof(MarketInduction), typeof(TitleManager) },
 				link = roots =>
 				{
 					Hide(Find<MarketInduction>(roots), "dialogObject", "titleText", "titleSubText", "closeButton");
@@ -64,10 +64,19 @@ namespace Host
 					Find<ProfileManager>(roots).gameObject.SetActive(false);
 				} } },
 			{ "Game", new Entry {
-				roots = new[] { typeof(MyPoolManager), typeof(StageResult), typeof(SecondRateDialog), typeof(RateDialog), typeof(AdLoading) },
+				roots = new[] { typeof(GameManager), typeof(MyPoolManager), typeof(CueController), typeof(CueFSMController), typeof(Menu), typeof(TargetsAI),
+					typeof(StageResult), typeof(FreeResult), typeof(SecondRateDialog), typeof(RateDialog), typeof(AdLoading), typeof(Button) },
 				link = roots =>
 				{
-					Find<StageResult>(roots).gameObject.SetActive(false);
+					Table(roots);
+					StageResult result = Find<StageResult>(roots);
+					Into(result, "headerParent", "headerManager");
+					TransformOf(result, "headerParent").SetParent(null, false);
+					Hide(result, "headerParent");
+					Header((HeaderManager)Get(result, "headerManager"));
+					result.gameObject.SetActive(false);
+					Find<FreeResult>(roots).gameObject.SetActive(false);
+					Set(Find<Button>(roots), "message", "SetCamera");
 					SecondRateDialog second = Find<SecondRateDialog>(roots);
 					RateDialog rate = Find<RateDialog>(roots);
 					Set(second, "rateDialog", rate.gameObject);
@@ -90,6 +99,83 @@ namespace Host
 		{
 			Entry entry;
 			if (table.TryGetValue(name, out entry)) Engine.Build(entry.roots, entry.link);
+		}
+
+		/// <summary>
+		/// The table as the editor laid it out: a ball prefab, the balls made from it by
+		/// CueController.CreateAndSortBalls on a rack of positions, the canvas a touch meets, six numbered
+		/// pockets, the cushions, the camera above, and the lists the inspector fills.
+		/// </summary>
+		static void Table(List<Component> roots)
+		{
+			CueController cue = Find<CueController>(roots);
+			cue.gameObject.AddComponent<AudioSource>();
+			cue.collisionSphere.gameObject.AddComponent<Renderer>();
+			foreach (string camera in new[] { "camera3D", "camera2D" })
+			{
+				Transform t = TransformOf(cue, camera);
+				t.position = new Vector3(0f, 30f, 0f);
+				t.rotation = Quaternion.Euler(90f, 0f, 0f);
+			}
+
+			GameObject canvas = new GameObject("Canvas");
+			canvas.layer = LayerMask.NameToLayer("Canvas");
+			Physics.SetHostPlane(canvas.AddComponent<BoxCollider>());
+			Target[] pockets = new Target[6];
+			for (int i = 0; i < 6; i++)
+			{
+				GameObject hole = new GameObject("Hole" + (i + 1));
+				hole.transform.position = new Vector3(-20f + 20f * (i % 3), 0f, i < 3 ? 10f : -10f);
+				SphereCollider trigger = hole.AddComponent<SphereCollider>();
+				trigger.isTrigger = true;
+				pockets[i] = hole.AddComponent<Target>();
+				pockets[i].targetCollider = trigger;
+			}
+			Find<TargetsAI>(roots).targets = pockets;
+			for (int i = 0; i < 4; i++)
+			{
+				GameObject cushion = new GameObject("Cushion" + (i + 1));
+				cushion.layer = LayerMask.NameToLayer("Wall");
+				cushion.AddComponent<BoxCollider>();
+			}
+
+			Texture2D[] textures = new Texture2D[16];
+			for (int i = 0; i < 16; i++) textures[i] = new Texture2D { name = "ball" + i };
+			cue.ballTextures = textures;
+			// Rows of the triangle; the 8 sits in the middle of the third row, and the 9-ball diamond
+			// takes balls 1 to 6, 9 and 13 with the 8's place.
+			Set(cue, "deltaPositions", new[] { new Vector2(0, 0), new Vector2(0, 0), new Vector2(1, -1), new Vector2(1, 1), new Vector2(2, -2), new Vector2(2, 2),
+				new Vector2(3, -1), new Vector2(3, -3), new Vector2(2, 0), new Vector2(3, 1), new Vector2(3, 3), new Vector2(4, -4), new Vector2(4, -2),
+				new Vector2(4, 0), new Vector2(4, 2), new Vector2(4, 4) });
+			TransformOf(cue, "mainBallPoint").position = new Vector3(-10f, 0f, 0f);
+			TransformOf(cue, "firstBallPoint").position = new Vector3(8f, 0f, 0f);
+			Object.DestroyImmediate(TransformOf(cue, "ballControllerPrefab").gameObject);
+			GameObject ball = Engine.BuildPrefab("Ball", new[] { typeof(BallController), typeof(Rigidbody), typeof(SphereCollider), typeof(Renderer), typeof(AudioSource) });
+			ball.GetComponent<BallController>().ballReflaction.gameObject.AddComponent<Renderer>();
+			Set(cue, "ballControllerPrefab", ball.GetComponent<BallController>());
+			cue.CreateAndSortBalls();
+
+			Set(cue, "ngBoardList", Children<NgBoard>(cue, "NgBoard", 6, roots));
+			Set(cue, "baseScoreEffectList", Children<ScoreEffect>(cue, "ScoreEffect", 8, roots));
+			foreach (string dialog in new[] { "continueCanvas", "pauseCanvas", "foulObject", "resultTapFilter", "filterCollider" }) Hide(cue, dialog);
+			Hide(cue, "nameInputCanvas", "inputField");
+			GameManager game = Find<GameManager>(roots);
+			Hide(game, "gameInfo", "gameInfoLabel");
+			Hide(game, "gameInfoError", "gameInfoErrorLabel");
+		}
+
+		/// <summary>Hidden children carrying the component, filled as the scene fills them.</summary>
+		static List<T> Children<T>(Component parent, string name, int count, List<Component> roots) where T : Component
+		{
+			List<T> list = new List<T>();
+			for (int i = 0; i < count; i++)
+			{
+				GameObject go = new GameObject(name + i);
+				go.transform.SetParent(parent.transform, false);
+				list.Add((T)Engine.AddComponent(go, typeof(T), roots));
+				go.SetActive(false);
+			}
+			return list;
 		}
 
 		static void Header(HeaderManager header)

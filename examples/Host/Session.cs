@@ -42,12 +42,45 @@ namespace Host
 				case "set": Set(args[0], string.Join(" ", args.Skip(1))); return "";
 				case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), args[0])); return "";
 				case "rest": foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>()) body.Sleep(); return "";
+				case "pocket": GameObject.Find(args[0]).SendMessage("OnTriggerEnter", GameObject.Find(args[1]).GetComponent<Collider>()); return "";
+				case "hit": Hit(args[0], args[1]); return "";
+				case "shot": Shot(float.Parse(args[0], CultureInfo.InvariantCulture)); return "";
 				case "show": return Show();
 				case "notifications": return string.Concat(CF.LocalNotification.Scheduled.Values.Select(n => n.id + " in " + n.delaySeconds + " s: " + n.title + " / " + n.message + "\n"));
 				case "restore": Server.Users[MainManager.User.GenerateId].restore = true; return "";
 				case "quit": Application.Quit(); return "";
 				default: return "unknown command: " + words[0];
 			}
+		}
+
+		/// <summary>
+		/// A contact as the physics engine reports it: both get OnCollisionEnter, and the struck ball
+		/// starts moving; "wall" is a cushion.
+		/// </summary>
+		static void Hit(string ball, string other)
+		{
+			Collider a = GameObject.Find(ball).GetComponent<Collider>();
+			Collider b = GameObject.Find(other == "wall" ? "Cushion1" : other).GetComponent<Collider>();
+			a.SendMessage("OnCollisionEnter", new Collision(b, new ContactPoint[0]));
+			if (b.attachedRigidbody == null) return;
+			b.SendMessage("OnCollisionEnter", new Collision(a, new ContactPoint[0]));
+			b.attachedRigidbody.WakeUp();
+		}
+
+		/// <summary>
+		/// A shot as the player takes it: a press on the power meter, a drag down of the given pixels,
+		/// and the release, a frame each.
+		/// </summary>
+		static void Shot(float pixels)
+		{
+			Vector3 press = new Vector3(Screen.width / 2, Screen.height / 2, 0f);
+			Input.SetMouse(press, 0, true);
+			((CueController)Find("CueController")).TouchPowerMeter();
+			Engine.Frame();
+			Input.SetMouse(press + pixels * Vector3.down, 0, true);
+			Engine.Frame();
+			Input.SetMouse(press + pixels * Vector3.down, 0, false);
+			Engine.Frame();
 		}
 
 		/// <summary>The active scene, then each active Text with its object path.</summary>

@@ -45,7 +45,7 @@ namespace GameServer
 				try { context = listener.GetContext(); }
 				catch (Exception) { return; }
 				try { Answer(context); }
-				catch (Exception e) { Console.Error.WriteLine("GameServer: " + e.Message); }
+				catch (Exception e) { if (listener.IsListening) Console.Error.WriteLine("GameServer: " + e.Message); }
 			}
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in for the engine's built-in components and assets (UnityEngine): they hold what they are given.
-// Physics finds nothing and moves nothing: a Rigidbody keeps its velocity until Sleep; the host delivers
-// contacts, pockets and rest.
+// Physics finds nothing (but the table's canvas that the host supplies) and moves nothing: a Rigidbody
+// keeps its velocity until Sleep; the host delivers contacts, pockets and rest.
 using System;
 
 namespace UnityEngine
@@ -9,6 +9,7 @@ namespace UnityEngine
 	public class Texture2D : Texture { }
 	public class Sprite : Object { }
 	public class AudioClip : Object { }
+	public class RuntimeAnimatorController : Object { }
 	public class TextAsset : Object
 	{
 		public TextAsset(string text) { this.text = text; }
@@ -72,6 +73,7 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
+		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1f;
 		public void Play(string stateName) { this.stateName = stateName; }
 		public string stateName { get; private set; }
@@ -125,6 +127,7 @@ namespace UnityEngine
 		public float radius { get; set; } = 0.5f;
 		public Vector3 center { get; set; }
 	}
+	public class MeshCollider : Collider { }
 	public class BoxCollider : Collider
 	{
 		public Vector3 size { get; set; } = Vector3.one;
@@ -158,11 +161,26 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
-	/// <summary>No physics world here: casts hit nothing.</summary>
+	/// <summary>
+	/// No physics world here: casts hit nothing, but for the plane the host supplies where a touch meets
+	/// the table's canvas.
+	/// </summary>
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default(RaycastHit); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default(RaycastHit); return false; }
+		static Collider hostPlane;
+		/// <summary>Rays cast at the collider's layer hit the horizontal plane through it.</summary>
+		public static void SetHostPlane(Collider collider) { hostPlane = collider; }
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		{
+			hitInfo = default(RaycastHit);
+			if (!hostPlane || !hostPlane.gameObject.activeInHierarchy || (layerMask & 1 << hostPlane.gameObject.layer) == 0 || ray.direction.y == 0f) return false;
+			float distance = (hostPlane.transform.position.y - ray.origin.y) / ray.direction.y;
+			if (distance < 0f || distance > maxDistance) return false;
+			hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = Vector3.up, distance = distance, collider = hostPlane };
+			return true;
+		}
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
 		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default(RaycastHit); return false; }
 		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default(RaycastHit); return false; }
 	}

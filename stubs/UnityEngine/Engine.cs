@@ -533,6 +533,14 @@ namespace UnityEngine
 			List<Component> inner = new List<Component>(chain) { c };
 			foreach (FieldInfo f in SerializedFields(c.GetType()))
 			{
+				// A serialized list, array or plain class (such as an AnimationCurve) is never null: empty at least.
+				Type t = f.FieldType;
+				if (f.GetValue(c) == null && t != typeof(string) && !typeof(Object).IsAssignableFrom(t))
+				{
+					if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+					else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) || t.IsClass && t.IsSerializable && !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t))
+						f.SetValue(c, New(t));
+				}
 				if (!typeof(Object).IsAssignableFrom(f.FieldType)) continue;
 				Object current = f.GetValue(c) as Object;
 				if (current) continue;
