@@ -171,6 +171,7 @@ public class GameManager : MonoBehaviour
 			// The black wins on a legal shot: on the break or once only the black was left (any time
 			// for the 9).
 			blackBallLegal = !setMoveInTable && (Ball9 || isFirstShot || (mine ? afterRemainedBlackBall : afterOtherRemainedBlackBall));
+			needToChangeQueue = !blackBallLegal;
 			return;
 		}
 

@@ -69,7 +69,7 @@ namespace Host
 
 		/// <summary>
 		/// A shot as the player takes it: a press on the power meter, a drag down of the given pixels,
-		/// and the release, a frame each.
+		/// and the release, a frame each, then a frame for the cue to strike.
 		/// </summary>
 		static void Shot(float pixels)
 		{
@@ -80,6 +80,7 @@ namespace Host
 			Input.SetMouse(press + pixels * Vector3.down, 0, true);
 			Engine.Frame();
 			Input.SetMouse(press + pixels * Vector3.down, 0, false);
+			Engine.Frame();
 			Engine.Frame();
 		}
 

@@ -1,0 +1,168 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class TableTests : GameTest
+	{
+		CueController Cue { get { return Find<CueController>(); } }
+		GameManager Rules { get { return Find<GameManager>(); } }
+		bool MyTurn { get { return ServerController.serverController.isMyQueue; } }
+
+		bool Requested(string path) { lock (Server.Requests) return Server.Requests.Any(r => r.Key == path); }
+
+		/// <summary>The player's shot; the physics delivers the events, then the balls come to rest.</summary>
+		void Shot(params string[] events)
+		{
+			Session.Run("shot 100");
+			Rest(events);
+		}
+
+		void Rest(params string[] events)
+		{
+			Assert.False(Cue.cueDisp);
+			foreach (string e in events) Session.Run(e);
+			Session.Run("rest");
+			// The shot is over when the cue shows again, or when the game has ended and the cue is hidden.
+			Until(() => Cue.cueDisp || Field<bool>(Cue, "resultHide"));
+		}
+
+		/// <summary>Draws who breaks so that player 1 does.</summary>
+		static void Player1Breaks()
+		{
+			int seed = 0;
+			do { Random.InitState(++seed); } while (Random.Range(0, 2) != 0);
+			Random.InitState(seed);
+		}
+
+		void ToTable(bool mode8Ball, bool cpu)
+		{
+			ToMenu();
+			SaveData.Mode8Ball = mode8Ball;
+			SaveData.CPU = cpu;
+			Player1Breaks();
+			Find<PracticeSelectManager>().ScenePractice();
+			WaitScene("Game");
+			Assert.True(MyTurn);
+		}
+
+		static string Label(Component owner, string field) { return Field<Text>(owner, field).text; }
+
+		[Fact]
+		public void AStageScoresCostsMovesAndOnClearSavesUnlocksAndLogs()
+		{
+			ToMenu();
+			StageManager.StageStar = "3_3";
+			SaveData.Coin = 20;
+			Find<PracticeSelectManager>().SceneStageSelect();
+			WaitScene("StageSelect");
+			Find<StageSelect>().Play();
+			WaitScene("Game");
+			MainManager.Instance.helpManager.Close();
+			Assert.Equal("Stage 3", Label(Cue, "dStageNo"));
+
+			Shot("hit Ball_0 StageBall_0", "pocket StageBall_0 Hole1");
+			Assert.Equal(450, Cue.score);
+			Assert.Equal(3, Cue.moveNumCurrent);
+
+			Shot("pocket StageBall_2 Hole2", "pocket Ball_0 Hole3");
+			Assert.Equal(0, Cue.score);
+			Assert.Equal(2, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Stage, PlaylogManager.Type.FoulCount));
+
+			Shot();
+			Shot();
+			GameObject continueCanvas = Field<GameObject>(Cue, "continueCanvas");
+			Assert.True(continueCanvas.activeSelf);
+			Cue.BuyContinue();
+			Assert.Equal(10, SaveData.Coin);
+			Assert.Equal(1, Cue.moveNumCurrent);
+			Assert.False(continueCanvas.activeSelf);
+
+			Shot("pocket StageBall_1 Hole4");
+			Until(() => Find<StageResult>() != null);
+			Assert.Equal("300", Label(Find<StageResult>(), "score"));
+			Assert.Equal("3_3_1", StageManager.StageStar);
+			Assert.Equal(10, SaveData.Life);
+			Assert.Equal(MyPoolManager.HaveType.Have, MyPoolManager.Instance.GetMyPoolItemSave(MyPoolManager.ItemType.Cue, 2));
+			Assert.Equal(1, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Stage, PlaylogManager.Type.WinCount));
+			Until(() => Requested("/history/InsertHstPlay") && Requested("/Star/SetStar"));
+			lock (Server.Requests) Assert.Contains(Server.Requests, r => r.Key == "/history/InsertHstItem" && r.Value["item_type"] == "1000");
+		}
+
+		[Fact]
+		public void TheTutorialStageEndsTheTutorial()
+		{
+			Restart(() => { SaveData.Tutorial = true; SaveData.TutorialInvalid = false; });
+			WaitScene("Game");
+			MainManager.Instance.helpManager.Close();
+			Shot("hit Ball_0 StageBall_0", "pocket StageBall_0 Hole1");
+			Assert.False(SaveData.Tutorial);
+			WaitScene("PracticeSelect");
+		}
+
+		[Fact]
+		public void EightBallAssignsGroupsGivesBallInHandAndTheCpuShoots()
+		{
+			ToTable(true, true);
+			Shot("hit Ball_0 Ball_1", "hit Ball_2 wall", "hit Ball_4 wall", "hit Ball_5 wall", "hit Ball_9 wall", "pocket Ball_3 Hole1");
+			Assert.False(Rules.tableIsOpened);
+			Assert.Equal(1, Rules.ballType);
+			Assert.True(MyTurn);
+
+			Shot("hit Ball_0 Ball_1", "pocket Ball_0 Hole2");
+			Assert.False(MyTurn);
+			Assert.Equal("You potted the cue ball\nCPU has ball in hand", Label(Rules, "gameInfoErrorLabel"));
+			Assert.False(Cue.ballController.ballIsOut);
+
+			Until(() => !Cue.cueDisp);
+			Assert.NotEqual(Vector3.zero, Cue.ballController.GetComponent<Rigidbody>().velocity);
+			Rest("pocket Ball_0 Hole3");
+			Assert.True(MyTurn);
+			Assert.Equal("CPU  potted the cue ball\nYou have ball in hand", Label(Rules, "gameInfoErrorLabel"));
+			Assert.False(Cue.cueFSMController.inMove);
+		}
+
+		[Fact]
+		public void EightBallTheEightLosesTooEarlyAndWinsLast()
+		{
+			ToTable(true, true);
+			Shot("hit Ball_0 Ball_1", "hit Ball_2 wall", "hit Ball_4 wall", "hit Ball_5 wall", "hit Ball_9 wall", "pocket Ball_3 Hole1");
+			Shot("hit Ball_0 Ball_8", "pocket Ball_8 Hole1");
+			Until(() => Find<FreeResult>() != null);
+			Assert.Equal("YOU LOSE", Label(Find<FreeResult>(), "resultText"));
+			Assert.Equal(1, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Ball8, PlaylogManager.Type.LoseCount));
+
+			Player1Breaks();
+			Find<FreeResult>().PlayAgain();
+			WaitScene("Game");
+			Shot(new[] { "hit Ball_0 Ball_1", "hit Ball_9 wall", "hit Ball_10 wall", "hit Ball_11 wall", "hit Ball_12 wall" }
+				.Concat(Enumerable.Range(1, 7).Select(i => "pocket Ball_" + i + " Hole" + (i % 6 + 1))).ToArray());
+			Assert.True(Rules.remainedBlackBall);
+			Shot("hit Ball_0 Ball_8", "pocket Ball_8 Hole2");
+			Until(() => Find<FreeResult>() != null);
+			Assert.Equal("YOU WIN", Label(Find<FreeResult>(), "resultText"));
+			Assert.Equal(1, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Ball8, PlaylogManager.Type.WinCount));
+			Assert.Equal(1, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Ball8, PlaylogManager.Type.BreakRunOut));
+			Until(() => Requested("/history/InsertHstPlay"));
+		}
+
+		[Fact]
+		public void NineBallOnOneDeviceTheLowestFirstTurnsAlternateAndTheNineWins()
+		{
+			ToTable(false, false);
+			Assert.Equal(1, Cue.nowBallId);
+			Shot("hit Ball_0 Ball_2", "hit Ball_2 wall");
+			Assert.False(MyTurn);
+
+			Shot("hit Ball_0 Ball_1", "hit Ball_1 wall");
+			Assert.True(MyTurn);
+
+			Shot("hit Ball_0 Ball_1", "pocket Ball_9 Hole1");
+			Until(() => Find<FreeResult>() != null);
+			Assert.Equal("PLAYER 1 WIN", Label(Find<FreeResult>(), "resultText"));
+			Assert.Equal(1, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Ball9, PlaylogManager.Type.WinCount));
+		}
+	}
+}
