@@ -383,10 +383,14 @@ namespace UnityEngine
 			return m == null ? null : Call(mb, m, value);
 		}
 
-		/// <summary>Calls a message method if the behaviour has one; true when it has.</summary>
+		/// <summary>Calls a message method if the behaviour has one, the overload that takes the value first; true when it has.</summary>
 		internal static bool Invoke(MonoBehaviour mb, string name, object value)
 		{
-			MethodInfo m = FindMethod(mb.GetType(), name);
+			MethodInfo m = null;
+			for (Type t = mb.GetType(); t != null && m == null && value != null; t = t.BaseType)
+				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+					.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType.IsInstanceOfType(value));
+			m = m ?? FindMethod(mb.GetType(), name);
 			if (m == null) return false;
 			object r = Call(mb, m, value);
 			if (r is IEnumerator) StartCoroutine(mb, (IEnumerator)r, name);

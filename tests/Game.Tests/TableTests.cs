@@ -92,6 +92,39 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ADailyClearKeepsTheBestScoreAndSendsIt()
+		{
+			ToMenu();
+			Find<PracticeSelectManager>().SceneStageSelect();
+			WaitScene("StageSelect");
+			Until(() => StageManager.DailyStageList.Count == 3);
+			Find<StageSelect>().SetDaily(true);
+			Find<StageSelect>().Play();
+			WaitScene("Game");
+			Assert.Equal("Stage 1", Label(Cue, "dStageNo"));
+
+			Shot("hit Ball_0 StageBall_0", "pocket StageBall_0 Hole1", "pocket StageBall_1 Hole3");
+			Until(() => Find<StageResult>() != null);
+			Assert.Equal(Cue.score, StageManager.GetDailyScore());
+			Assert.Equal(1, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Daily, PlaylogManager.Type.FirstClearCount));
+			Until(() => Server.Users[MainManager.User.GenerateId].dailyScores[Server.DailyEventId][1] == Cue.score);
+			Assert.Equal("", StageManager.StageStar);
+		}
+
+		[Fact]
+		public void TheCameraButtonSwitchesTheCamera()
+		{
+			ToTable(true, true);
+			Button button = Find<Button>();
+			button.Tap();
+			Assert.True(Cue.is3D);
+			Assert.Equal(1, PlayerPrefs.GetInt("Current Camera"));
+			button.Tap();
+			Assert.False(Cue.is3D);
+			Assert.Equal(0, PlayerPrefs.GetInt("Current Camera"));
+		}
+
+		[Fact]
 		public void TheTutorialStageEndsTheTutorial()
 		{
 			Restart(() => { SaveData.Tutorial = true; SaveData.TutorialInvalid = false; });
