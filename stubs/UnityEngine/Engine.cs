@@ -98,7 +98,6 @@ namespace UnityEngine
 			{
 				if (condition()) return true;
 				Frame();
-				if (i % 10 == 9) System.Threading.Thread.Sleep(1);
 			}
 			return condition();
 		}

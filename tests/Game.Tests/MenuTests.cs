@@ -333,7 +333,8 @@ namespace Game.Tests
 			StageManager.StageStar = "3_2";
 			AchieveManager.SetAchieveSaveId(AchieveManager.AchieveType.Ball8, 1);
 			MainManager.Instance.Save(true);
-			Until(() => Server.Users[Id].save["save_data"].StartsWith("42_"));
+			string saved = null;
+			Until(() => Server.Users[Id].save.TryGetValue("save_data", out saved) && saved.StartsWith("42_"));
 			Dictionary<string, string> save = Server.Users[Id].save;
 			Assert.Equal("3_2", save["stage_star"]);
 			Assert.Equal("0_0_0_1_0", save["achieve"]);

@@ -107,8 +107,26 @@ namespace Game.Tests
 			Until(() => Find<StageResult>() != null);
 			Assert.Equal(Cue.score, StageManager.GetDailyScore());
 			Assert.Equal(1, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Daily, PlaylogManager.Type.FirstClearCount));
-			Until(() => Server.Users[MainManager.User.GenerateId].dailyScores[Server.DailyEventId][1] == Cue.score);
+			Until(() => Requested("/DailyStage/SetDailyStageScore"));
+			Engine.Frame();
+			Assert.Equal(Cue.score, Server.Users[MainManager.User.GenerateId].dailyScores[Server.DailyEventId][1]);
 			Assert.Equal("", StageManager.StageStar);
+		}
+
+		[Fact]
+		public void ElevationAndSpinTurnTheCueAndResetAfterTheShot()
+		{
+			ToTable(true, true);
+			CueForce elevation = Cue.cueVerticalControll;
+			elevation.OnSliderMove(30f);
+			Assert.Equal(30f, Cue.verticalControl.localEulerAngles.x, 3);
+			Cue.cueBallPivot.SetPivot(0f, 5f);
+			Assert.Equal(new Vector2(0f, 1f), Cue.rotationDisplacement);
+			Assert.True(Cue.cueRotation.localPosition.y > 0f);
+
+			Shot("hit Ball_0 Ball_1", "hit Ball_2 wall");
+			Assert.Equal(elevation.slider.minValue, elevation.slider.Value);
+			Assert.Equal(Vector3.zero, Cue.cueBallPivot.transform.localPosition);
 		}
 
 		[Fact]
