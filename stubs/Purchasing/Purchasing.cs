@@ -25,7 +25,6 @@ namespace UnityEngine.Purchasing
 		internal Product(ProductDefinition definition) { this.definition = definition; }
 		public ProductDefinition definition { get; }
 		public string receipt { get; internal set; }
-		public bool hasReceipt { get { return receipt != null; } }
 	}
 
 	public class ProductCollection

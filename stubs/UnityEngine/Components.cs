@@ -18,21 +18,18 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture { get; set; }
-		public Color color { get; set; } = Color.white;
 	}
 
 	public class Renderer : Component
 	{
 		Material shared;
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Material sharedMaterial { get { return shared ?? (shared = new Material { name = name }); } set { shared = value; } }
 		public Material material { get { return sharedMaterial; } set { shared = value; } }
 	}
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
 	}
 	public class LineRenderer : Renderer
 	{
@@ -40,7 +37,6 @@ namespace UnityEngine
 		public int positionCount { get { return points.Length; } set { Array.Resize(ref points, value); } }
 		public void SetVertexCount(int count) { positionCount = count; }
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
-		public Vector3 GetPosition(int index) { return points[index]; }
 	}
 
 	public class Camera : Behaviour
@@ -74,11 +70,6 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public float speed { get; set; } = 1f;
-		public void Play(string stateName) { this.stateName = stateName; }
-		public string stateName { get; private set; }
-		public void SetTrigger(string name) { stateName = name; }
-		public void SetBool(string name, bool value) { }
 	}
 
 	public class AudioListener : Behaviour { }
@@ -91,7 +82,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
-		public void PlayOneShot(AudioClip clip) { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 	}
 
@@ -101,18 +91,10 @@ namespace UnityEngine
 		Vector3 v, w;
 		public Vector3 velocity { get { return v; } set { v = value; if (value != Vector3.zero) sleeping = false; } }
 		public Vector3 angularVelocity { get { return w; } set { w = value; if (value != Vector3.zero) sleeping = false; } }
-		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
-		public float maxAngularVelocity { get; set; } = 7f;
-		public float mass { get; set; } = 1f;
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public bool IsSleeping() { return sleeping; }
 		/// <summary>Comes to rest: the host calls it when the balls stop.</summary>
 		public void Sleep() { sleeping = true; v = Vector3.zero; w = Vector3.zero; }
 		public void WakeUp() { sleeping = false; }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void AddForce(Vector3 force) { velocity += force / mass; }
 	}
 
 	public class PhysicsMaterial : Object { }
@@ -122,17 +104,9 @@ namespace UnityEngine
 		public bool isTrigger { get; set; }
 		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
 	}
-	public class SphereCollider : Collider
-	{
-		public float radius { get; set; } = 0.5f;
-		public Vector3 center { get; set; }
-	}
+	public class SphereCollider : Collider { }
 	public class MeshCollider : Collider { }
-	public class BoxCollider : Collider
-	{
-		public Vector3 size { get; set; } = Vector3.one;
-		public Vector3 center { get; set; }
-	}
+	public class BoxCollider : Collider { }
 
 	public struct ContactPoint
 	{
@@ -146,8 +120,6 @@ namespace UnityEngine
 		public Collider collider { get; }
 		public ContactPoint[] contacts { get; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 		public Vector3 relativeVelocity { get; set; }
 	}
 
@@ -157,8 +129,6 @@ namespace UnityEngine
 		public Vector3 normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	/// <summary>
@@ -180,8 +150,6 @@ namespace UnityEngine
 			hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = Vector3.up, distance = distance, collider = hostPlane };
 			return true;
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
 		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default(RaycastHit); return false; }
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default(RaycastHit); return false; }
 	}
 }

@@ -103,8 +103,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Builds objects as the engine loads a scene: each root component type on its own inactive
-		/// GameObject, every empty serialized reference filled, the link step run, then the objects wake.
+		/// Builds objects as the engine loads a scene: each root component type on its own GameObject,
+		/// every empty serialized reference filled, the link step run, and only then the objects wake.
 		/// </summary>
 		public static List<Component> Build(IEnumerable<Type> rootTypes, Action<List<Component>> link = null)
 		{
@@ -158,9 +158,6 @@ namespace UnityEngine
 			Resources.Reset();
 			SceneManager.Reset();
 		}
-
-		/// <summary>Every live scene object, the kept ones included.</summary>
-		public static List<GameObject> Objects { get { return objects.Where(o => !o.destroyed).ToList(); } }
 
 		/// <summary>The object's path from its root, as the hierarchy window shows it.</summary>
 		public static string PathOf(GameObject go)
@@ -425,14 +422,8 @@ namespace UnityEngine
 		internal static void StopCoroutines(MonoBehaviour owner, string method, IEnumerator routine)
 		{
 			foreach (Coroutine c in coroutines)
-				if (c.owner == (object)owner && (method == null && routine == null || c.method == method || c.root == routine)) c.stopped = true;
+				if (c.owner == (object)owner && (method == null && routine == null || method != null && c.method == method || routine != null && c.root == routine)) c.stopped = true;
 			coroutines.RemoveAll(c => c.stopped);
-		}
-
-		internal static IEnumerator InvokeLater(MonoBehaviour mb, string name, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Message(mb, name, null);
 		}
 
 		static void Resume(Type phase)
@@ -458,8 +449,6 @@ namespace UnityEngine
 			if (other != null) return other.done || other.stopped;
 			AsyncOperation op = c.wait as AsyncOperation;
 			if (op != null) return op.isDone;
-			CustomYieldInstruction custom = c.wait as CustomYieldInstruction;
-			if (custom != null) return !custom.keepWaiting;
 			return true;
 		}
 
@@ -601,7 +590,6 @@ namespace UnityEngine
 			GameObject copy = new GameObject(go.name, true, go.transform is RectTransform);
 			copy.active = false;
 			copy.layer = go.layer;
-			copy.tag = go.tag;
 			copy.transform.localPosition = go.transform.localPosition;
 			copy.transform.localRotation = go.transform.localRotation;
 			copy.transform.localScale = go.transform.localScale;

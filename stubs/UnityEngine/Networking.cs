@@ -22,10 +22,7 @@ namespace UnityEngine.Networking
 		public string text { get; internal set; }
 	}
 
-	public class UnityWebRequestAsyncOperation : AsyncOperation
-	{
-		public UnityWebRequest webRequest { get; internal set; }
-	}
+	public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
 	public class UnityWebRequest : IDisposable
 	{
@@ -38,7 +35,6 @@ namespace UnityEngine.Networking
 		UnityWebRequestAsyncOperation operation;
 
 		public string url { get; set; }
-		public string method { get; set; } = "GET";
 		public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
 		public bool isDone { get; private set; }
 		public Result result { get; private set; }
@@ -47,15 +43,14 @@ namespace UnityEngine.Networking
 		public bool isNetworkError { get { return result == Result.ConnectionError; } }
 		public bool isHttpError { get { return result == Result.ProtocolError; } }
 
-		public static UnityWebRequest Post(string uri, WWWForm form) { return new UnityWebRequest { url = uri, form = form, method = "POST" }; }
-		public static UnityWebRequest Get(string uri) { return new UnityWebRequest { url = uri }; }
+		public static UnityWebRequest Post(string uri, WWWForm form) { return new UnityWebRequest { url = uri, form = form }; }
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
-			operation = new UnityWebRequestAsyncOperation { webRequest = this };
+			operation = new UnityWebRequestAsyncOperation();
 			try
 			{
-				task = method == "POST" ? client.PostAsync(url, new FormUrlEncodedContent(form == null ? new List<KeyValuePair<string, string>>() : form.fields)) : client.GetAsync(url);
+				task = client.PostAsync(url, new FormUrlEncodedContent(form.fields));
 			}
 			catch (Exception e)
 			{

@@ -25,22 +25,12 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : base.Equals(o); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return base.GetHashCode(); }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent); }
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			T clone = (T)Engine.Clone(original, null);
-			Transform t = clone is GameObject ? ((GameObject)(Object)clone).transform : ((Component)(Object)clone).transform;
-			t.position = position;
-			t.rotation = rotation;
-			return clone;
-		}
 		/// <summary>Destroys at the end of the frame.</summary>
 		public static void Destroy(Object obj) { Engine.Destroy(obj, false); }
-		public static void Destroy(Object obj, float delay) { Engine.Destroy(obj, false); }
 		public static void DestroyImmediate(Object obj) { Engine.Destroy(obj, true); }
 		public static void DontDestroyOnLoad(Object target) { Engine.DontDestroyOnLoad(target); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -63,10 +53,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type type in components) AddComponent(type);
-		}
 		internal GameObject(string name, bool inScene, bool rect = false)
 		{
 			this.name = name;
@@ -80,7 +66,6 @@ namespace UnityEngine
 		public Transform transform { get { return t; } }
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
-		public string tag { get; set; } = "Untagged";
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return !destroyed && active && (t.parent == null || t.parent.gameObject.activeInHierarchy); } }
 
@@ -122,23 +107,6 @@ namespace UnityEngine
 			foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public T[] GetComponents<T>()
-		{
-			List<T> list = new List<T>();
-			foreach (Component c in components) if (!c.destroyed && c is T) list.Add((T)(object)c);
-			return list.ToArray();
-		}
-		public T GetComponentInChildren<T>()
-		{
-			T own = GetComponent<T>();
-			if (own != null) return own;
-			foreach (Transform child in t.children)
-			{
-				T found = child.gameObject.GetComponentInChildren<T>();
-				if (found != null) return found;
-			}
-			return default(T);
-		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -165,13 +133,9 @@ namespace UnityEngine
 		internal GameObject go;
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public override string name { get { return go == null ? base.name : go.name; } set { if (go == null) base.name = value; else go.name = value; } }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-		public bool CompareTag(string tag) { return go.tag == tag; }
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
@@ -208,14 +172,9 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName, null); }
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, null, routine); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null, null); }
-		public void Invoke(string methodName, float time) { StartCoroutine(Engine.InvokeLater(this, methodName, time)); }
-		public void CancelInvoke() { Engine.StopCoroutines(this, "Invoke", null); }
-		public bool IsInvoking(string methodName) { return false; }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal readonly List<Transform> children = new List<Transform>();
 		Transform parentTransform;
@@ -251,14 +210,6 @@ namespace UnityEngine
 			if (worldPositionStays) { position = pos; rotation = rot; }
 			Engine.ActivationChanged(go, was);
 		}
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
-		public Transform Find(string n)
-		{
-			foreach (Transform c in children) if (c.name == n) return c;
-			return null;
-		}
-		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
 		public Vector3 position
 		{
@@ -273,7 +224,7 @@ namespace UnityEngine
 		public Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
@@ -283,28 +234,15 @@ namespace UnityEngine
 			Vector3 s = lossyScale, l = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(s.x == 0 ? 0 : l.x / s.x, s.y == 0 ? 0 : l.y / s.y, s.z == 0 ? 0 : l.z / s.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
 			Vector3 d = worldPosition - position;
 			if (d.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(d, worldUp);
 		}
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) localRotation = localRotation * q;
-			else rotation = q * rotation;
-		}
 		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-		public void Translate(Vector3 t) { position += rotation * t; }
 	}
 
-	public enum Space { World, Self }
 
 	public class RectTransform : Transform
 	{

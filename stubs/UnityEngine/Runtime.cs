@@ -28,13 +28,6 @@ namespace UnityEngine
 	}
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public abstract class CustomYieldInstruction : System.Collections.IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
@@ -52,8 +45,7 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get { return deltaTime; } }
-		public static float fixedDeltaTime { get { return Engine.Step; } set { } }
-		public static int frameCount { get { return Engine.frame; } }
+		public static float fixedDeltaTime { get { return Engine.Step; } }
 		internal static void Advance(float step) { deltaTime = step; time += step; }
 		internal static void Reset() { time = 0f; deltaTime = 0f; }
 	}
@@ -64,18 +56,16 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<int> held = new HashSet<int>(), down = new HashSet<int>(), up = new HashSet<int>();
-		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		public static bool multiTouchEnabled { get; set; }
 		public static Vector3 mousePosition { get; set; }
-		public static int touchCount { get { return 0; } }
 		public static bool GetMouseButton(int button) { return held.Contains(button); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return up.Contains(button); }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return released.Contains(key); }
 
-		/// <summary>The host presses a key: down during the next frame, released after it.</summary>
+		/// <summary>The host presses a key: down during the next frame.</summary>
 		public static void PressKey(KeyCode key) { keys.Add(key); }
 		/// <summary>The host moves the mouse and presses or releases a button.</summary>
 		public static void SetMouse(Vector3 position, int button, bool pressed)
@@ -88,17 +78,14 @@ namespace UnityEngine
 		{
 			down.Clear();
 			up.Clear();
-			released.Clear();
-			released.UnionWith(keys);
 			keys.Clear();
 		}
-		internal static void Reset() { held.Clear(); EndFrame(); released.Clear(); mousePosition = Vector3.zero; }
+		internal static void Reset() { held.Clear(); EndFrame(); mousePosition = Vector3.zero; }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
 		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
 	}
@@ -119,13 +106,7 @@ namespace UnityEngine
 				return Enum.TryParse(Environment.GetEnvironmentVariable("SYSTEM_LANGUAGE"), true, out language) ? language : SystemLanguage.English;
 			}
 		}
-		/// <summary>The addresses opened, newest last.</summary>
-		public static readonly List<string> OpenedURLs = new List<string>();
-		public static void OpenURL(string url)
-		{
-			OpenedURLs.Add(url);
-			Console.WriteLine("OpenURL " + url);
-		}
+		public static void OpenURL(string url) { Console.WriteLine("OpenURL " + url); }
 		public static void Quit() { Engine.QuitRequested = true; }
 	}
 
@@ -174,7 +155,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { Remove(key); Data.floats[key] = value; }
 		public static void SetString(string key, string value) { Remove(key); Data.strings[key] = value; }
 		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
-		public static void DeleteKey(string key) { Remove(key); }
 		static void Remove(string key) { Data.ints.Remove(key); Data.floats.Remove(key); Data.strings.Remove(key); }
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Data)); }
 		/// <summary>Forgets what is in memory, so the next read loads the file again, as a new start of the app does.</summary>

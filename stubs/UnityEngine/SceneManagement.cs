@@ -25,7 +25,6 @@ namespace UnityEngine.SceneManagement
 		public string name { get; }
 		public int buildIndex { get; }
 		public int handle { get; }
-		public bool IsValid() { return handle != 0; }
 	}
 
 	public static class SceneManager

@@ -9,7 +9,6 @@ namespace UnityEngine.UI
 	{
 		public string text { get; set; } = "";
 	}
-	public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 	public class Image : Graphic
 	{
 		public Sprite sprite { get; set; }
@@ -33,8 +32,6 @@ namespace UnityEngine.Serialization
 
 namespace UnityEngine.Assertions
 {
-	public static class Assert
-	{
-		public static void IsTrue(bool condition) { if (!condition) throw new System.Exception("Assertion failed"); }
-	}
+	/// <summary>Lets the project's `using UnityEngine.Assertions;` lines resolve.</summary>
+	internal static class Namespace { }
 }
