@@ -62,7 +62,6 @@ namespace Game.Tests
 		[Fact]
 		public void MyPoolManagerMarksTheItemInUseAndRestoresItsSave()
 		{
-			Engine.Build(new[] { typeof(MyPoolManager) });
 			Engine.Frame();
 			MyPoolManager pool = MyPoolManager.Instance;
 			Assert.Equal(1, pool.GetUseMyPoolItemNo(MyPoolManager.ItemType.Cue));
