@@ -1,3 +1,4 @@
+// Stand-in for the game's server: its endpoints and what it keeps of the players, in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,5 @@
-// Stand-in for the engine's UI (UnityEngine.UI): Text, Image and InputField hold what they are given.
+// Stand-in for the engine's UI (UnityEngine.UI): Text, Image and InputField hold what they are given;
+// and for UnityEngine.Serialization and UnityEngine.Assertions, which the scripts name.
 namespace UnityEngine.UI
 {
 	public class Graphic : Behaviour
