@@ -14,14 +14,12 @@ namespace CF
 			public int delaySeconds;
 		}
 
-		public static bool Registered { get; private set; }
-
 		/// <summary>Scheduled and not yet cancelled, by id.</summary>
 		public static SortedDictionary<int, Notification> Scheduled = new SortedDictionary<int, Notification>();
 
+		/// <summary>The device asks the player once for leave to notify; nothing to keep here.</summary>
 		public static void RegisterForNotifications()
 		{
-			Registered = true;
 		}
 
 		public static void CancelAllLocalNotifications()

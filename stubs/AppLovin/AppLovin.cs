@@ -1,5 +1,5 @@
-// Stand-in for the AppLovin ad SDK, an ad service: every ad loads at once, and showing one counts it
-// and uses it up.
+// Stand-in for the AppLovin ad SDK, an ad service: initializing does nothing, every ad loads at once,
+// and showing one counts it and uses it up.
 using System.Collections.Generic;
 
 public static class AppLovin
@@ -8,11 +8,10 @@ public static class AppLovin
 	public const float AD_POSITION_BOTTOM = -40000f;
 
 	static bool interstitial, rewarded;
-	public static bool Initialized { get; private set; }
 	/// <summary>The ads shown, oldest first: "banner", "interstitial" or "rewarded".</summary>
 	public static readonly List<string> Shown = new List<string>();
 
-	public static void InitializeSdk() { Initialized = true; }
+	public static void InitializeSdk() { }
 	public static void ShowAd(float x, float y) { Shown.Add("banner"); }
 	public static void PreloadInterstitial() { interstitial = true; }
 	public static bool HasPreloadedInterstitial() { return interstitial; }

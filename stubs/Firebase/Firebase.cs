@@ -1,5 +1,5 @@
 // Stand-in for Firebase (Firebase, Firebase.Analytics): its dependencies are always available, and
-// analytics keeps what it is told in memory.
+// analytics keeps the events it is told in memory once collection is on.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -20,15 +20,13 @@ namespace Firebase.Analytics
 	{
 		public const string UserPropertySignUpMethod = "sign_up_method";
 		public const string EventLogin = "login";
-		public static bool CollectionEnabled { get; private set; }
-		public static string UserId { get; private set; }
-		public static readonly Dictionary<string, string> UserProperties = new Dictionary<string, string>();
+		static bool collectionEnabled;
 		/// <summary>The events logged, oldest first.</summary>
 		public static readonly List<string> Events = new List<string>();
 
-		public static void SetAnalyticsCollectionEnabled(bool enabled) { CollectionEnabled = enabled; }
-		public static void SetUserProperty(string name, string property) { UserProperties[name] = property; }
-		public static void SetUserId(string userId) { UserId = userId; }
-		public static void LogEvent(string name) { if (CollectionEnabled) Events.Add(name); }
+		public static void SetAnalyticsCollectionEnabled(bool enabled) { collectionEnabled = enabled; }
+		public static void SetUserProperty(string name, string property) { }
+		public static void SetUserId(string userId) { }
+		public static void LogEvent(string name) { if (collectionEnabled) Events.Add(name); }
 	}
 }

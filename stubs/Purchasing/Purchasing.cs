@@ -79,8 +79,6 @@ namespace UnityEngine.Purchasing
 		public static bool Paying;
 		/// <summary>The receipts issued for paid purchases; the game server's stand-in accepts only these.</summary>
 		public static readonly HashSet<string> IssuedReceipts = new HashSet<string>();
-		/// <summary>The purchases still pending, not yet confirmed.</summary>
-		public static readonly List<Product> Pending = new List<Product>();
 
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
@@ -106,10 +104,10 @@ namespace UnityEngine.Purchasing
 				if (!Paying) { listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
 				product.receipt = "receipt-" + Guid.NewGuid().ToString("N");
 				lock (IssuedReceipts) IssuedReceipts.Add(product.receipt);
-				if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending) Pending.Add(product);
+				listener.ProcessPurchase(new PurchaseEventArgs(product));
 			}
 
-			public void ConfirmPendingPurchase(Product product) { Pending.Remove(product); }
+			public void ConfirmPendingPurchase(Product product) { }
 		}
 	}
 }

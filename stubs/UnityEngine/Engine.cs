@@ -272,9 +272,8 @@ namespace UnityEngine
 		internal static void Destroy(Object obj, bool immediate)
 		{
 			if (!obj) return;
-			if (immediate || !inFrame && !(obj is GameObject || obj is Component)) { DestroyNow(obj); return; }
+			if (immediate || !inFrame) { DestroyNow(obj); return; }
 			if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj);
-			if (!inFrame) FlushDestroyed();
 		}
 
 		static void FlushDestroyed()
