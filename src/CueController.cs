@@ -882,6 +882,10 @@ public class CueController : MonoBehaviour
 				break;
 			}
 		}
+		if(!ng)
+		{
+			AddMoveNum(bc.addMoveNum);
+		}
 		if(bc.isMain)
 		{
 			ShowFoul();
@@ -889,7 +893,6 @@ public class CueController : MonoBehaviour
 			AddScore(FoulMinusScore, ScoreEffectType.Foul);
 		}else if(!ng && bc.isStageTarget)
 		{
-			AddMoveNum(bc.addMoveNum);
 			if(isStageFirstShot)
 			{
 				AddScore(BreakInScore, ScoreEffectType.BreakIn);
@@ -1925,7 +1928,7 @@ public class CueController : MonoBehaviour
 						|| gameManager.setMoveInTable || gameManager.noCushion)
 					{
 						
-						if(isMyQueue)
+						if(isMyQueue && !MenuControllerGenerator.controller.hotseat)
 						{
 							ServerController.serverController.SendRPCToServer("SetMoveInTable", ServerController.serverController.otherNetworkPlayer);
 						}else
@@ -2061,6 +2064,7 @@ public class CueController : MonoBehaviour
 			{
 				PlaylogManager.SetShootLog(IsBreakShot(), OneShotShootCount());
 			}
+			oneShotIn89Count = 0;
 			gameManager.isFirstShot = false;
 			gameManager.setMoveInTable = true;
 			gameManager.needToChangeQueue = true;

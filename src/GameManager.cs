@@ -39,6 +39,7 @@ public class GameManager : MonoBehaviour
 	/// Object balls driven to a cushion on the break; fewer than four is an illegal break.
 	/// </summary>
 	public int firstShotHitCount;
+	[System.NonSerialized]
 	public BallController firstHitBall;
 	/// <summary>
 	/// No ball reached a cushion or a pocket after the first contact.
@@ -130,6 +131,7 @@ public class GameManager : MonoBehaviour
 		}
 		else if (Ball9)
 		{
+			gameInfoErrorText = "hit the wrong ball first";
 			cueController.Set9BallFoul();
 		}
 		else if (!tableIsOpened)
@@ -220,6 +222,10 @@ public class GameManager : MonoBehaviour
 
 	public void ShowGameInfoError(string text, float time, bool isMyQueue)
 	{
+		if (isMyQueue)
+		{
+			PlaylogManager.SetPlayLogSaveAdd(PlaylogManager.Type.FoulCount, 1);
+		}
 		gameInfoErrorLabel.text = text;
 		gameInfoError.SetActive(true);
 		StopCoroutine("WaitAndHideGameInfoError");

@@ -53,6 +53,7 @@ namespace Host
 					List<StageSelectItem> items = new List<StageSelectItem>();
 					for (int i = 0; i < 3; i++) items.Add(Object.Instantiate(latest, latest.transform.parent));
 					Set(stageSelect, "stageSelectItemList", items);
+					Set(stageSelect, "stageUnlockItemList", Children<StageUnlockItem>(stageSelect, "StageUnlockItem", 3, roots));
 					Header(Find<HeaderManager>(roots));
 					RankingManager ranking = Find<RankingManager>(roots);
 					Into(ranking, "dailyRankingObject", "dailyMyRankingItem", "dailyInfiniteScroll");
@@ -153,6 +154,8 @@ namespace Host
 			GameObject ball = Engine.BuildPrefab("Ball", new[] { typeof(BallController), typeof(Rigidbody), typeof(SphereCollider), typeof(Renderer), typeof(AudioSource) });
 			ball.GetComponent<BallController>().ballReflaction.gameObject.AddComponent<Renderer>();
 			Set(cue, "ballControllerPrefab", ball.GetComponent<BallController>());
+			// The balls and their reflections sit at the scene's root, apart from the cue, which moves.
+			foreach (string parent in new[] { "ballsParent", "ballsReflactionParent" }) TransformOf(cue, parent).SetParent(null, false);
 			cue.CreateAndSortBalls();
 
 			Set(cue, "ngBoardList", Children<NgBoard>(cue, "NgBoard", 6, roots));

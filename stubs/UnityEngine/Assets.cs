@@ -1,6 +1,6 @@
 // Stand-in for the engine's asset loading (UnityEngine): Resources reads Resources/<path>.json beside
-// the program (a ScriptableObject's fields, or a prefab's root component types) and a text asset from
-// Resources/<path>.txt, and JsonUtility fills public and [SerializeField] fields from JSON.
+// the program (a ScriptableObject's fields, or a prefab's root component types and their values) and a
+// text asset from Resources/<path>.txt, and JsonUtility fills public and [SerializeField] fields from JSON.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -42,7 +42,12 @@ namespace UnityEngine
 				if (doc.RootElement.TryGetProperty("components", out components))
 				{
 					List<Type> types = components.EnumerateArray().Select(e => JsonUtility.FindType(e.GetString())).ToList();
-					found = Engine.BuildPrefab(Path.GetFileNameWithoutExtension(file), types);
+					GameObject prefab = Engine.BuildPrefab(Path.GetFileNameWithoutExtension(file), types);
+					// Each root component's serialized values, by its type's name, as the prefab keeps them.
+					JsonElement values;
+					if (doc.RootElement.TryGetProperty("values", out values))
+						foreach (JsonProperty v in values.EnumerateObject()) JsonUtility.FromJsonOverwrite(v.Value.GetRawText(), prefab.GetComponent(JsonUtility.FindType(v.Name)));
+					found = prefab;
 				}
 				else if (typeof(ScriptableObject).IsAssignableFrom(type))
 				{

@@ -117,7 +117,7 @@ namespace UnityEngine
 				if (link != null) link(roots);
 			}
 			finally { asleep--; }
-			foreach (Component c in roots) ActivationChanged(c.gameObject, false);
+			foreach (GameObject go in objects.Where(o => o.engineScene == activeScene && o.transform.parent == null).ToList()) ActivationChanged(go, false);
 			return roots;
 		}
 
