@@ -47,7 +47,7 @@ namespace Host
 				case "shot": Shot(float.Parse(args[0], CultureInfo.InvariantCulture)); return "";
 				case "show": return Show();
 				case "notifications": return string.Concat(CF.LocalNotification.Scheduled.Values.Select(n => n.id + " in " + n.delaySeconds + " s: " + n.title + " / " + n.message + "\n"));
-				case "restore": Server.Users[MainManager.User.GenerateId].restore = true; return "";
+				case "restore": lock (Server.Gate) Server.Users[MainManager.User.GenerateId].restore = true; return "";
 				case "quit": Application.Quit(); return "";
 				default: return "unknown command: " + words[0];
 			}

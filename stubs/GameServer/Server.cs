@@ -16,7 +16,8 @@ namespace GameServer
 	{
 		readonly HttpListener listener = new HttpListener();
 		readonly Dictionary<string, Func<Dictionary<string, string>, object>> handlers = new Dictionary<string, Func<Dictionary<string, string>, object>>();
-		readonly object gate = new object();
+		/// <summary>Held while a request is taken; read Requests and Users under it.</summary>
+		public readonly object Gate = new object();
 
 		/// <summary>The address the game's URLs start with; the host sets GAME_SERVER_URL to it.</summary>
 		public string Url { get; private set; }
@@ -61,7 +62,7 @@ namespace GameServer
 			}
 			Func<Dictionary<string, string>, object> handler;
 			object reply = null;
-			lock (gate)
+			lock (Gate)
 			{
 				Requests.Add(new KeyValuePair<string, Dictionary<string, string>>(path, form));
 				if (handlers.TryGetValue(path, out handler)) reply = handler(form);

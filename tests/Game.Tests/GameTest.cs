@@ -2,11 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -103,6 +105,18 @@ namespace Game.Tests
 		}
 
 		protected string Show() { return Session.Run("show"); }
+
+		/// <summary>Reads what the server keeps under its own lock, as its listener writes it under that lock.</summary>
+		protected T OnServer<T>(Func<T> read) { lock (Server.Gate) return read(); }
+
+		protected bool Requested(string path) { return OnServer(() => Server.Requests.Any(r => r.Key == path)); }
+
+		/// <summary>The play log scene's rows of one mode's item, by title.</summary>
+		protected static Dictionary<string, string> PlaylogRows(string item)
+		{
+			return UnityEngine.Object.FindObjectsOfType<PlaylogItem>().Where(i => i.name == item + "(Clone)")
+				.ToDictionary(i => Field<Text>(i, "titleText").text, i => Field<Text>(i, "numText").text);
+		}
 
 		public void Dispose()
 		{

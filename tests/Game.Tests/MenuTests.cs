@@ -12,8 +12,6 @@ namespace Game.Tests
 	{
 		string Id { get { return MainManager.User.GenerateId; } }
 
-		bool Requested(string path) { lock (Server.Requests) return Server.Requests.Any(r => r.Key == path); }
-
 		void ToStageSelect()
 		{
 			ToMenu();
@@ -25,19 +23,19 @@ namespace Game.Tests
 		public void FirstStartRegistersAndASecondStartLogsIn()
 		{
 			Until(() => SaveData.PublicId != "");
-			Assert.Equal(Server.Users[Id].publicId, SaveData.PublicId);
+			Assert.Equal(OnServer(() => Server.Users[Id].publicId), SaveData.PublicId);
 			Assert.Equal(5, SaveData.Coin);
 			Assert.Equal(10, SaveData.Life);
 			Assert.Contains("login", Firebase.Analytics.FirebaseAnalytics.Events);
 
 			string id = Id;
-			Server.Users[id].lastLogin = DateTime.Now.AddDays(-1);
+			lock (Server.Gate) Server.Users[id].lastLogin = DateTime.Now.AddDays(-1);
 			SaveData.Coin = 7;
 			Restart();
 			Until(() => SaveData.LoginDay == 2);
 			Assert.Equal(id, Id);
 			Assert.Equal(7, SaveData.Coin);
-			Assert.Single(Server.Users);
+			Assert.Equal(1, OnServer(() => Server.Users.Count));
 			Assert.True(Requested("/User/Login"));
 		}
 
@@ -143,6 +141,8 @@ namespace Game.Tests
 			WaitScene("StageSelect");
 			StageSelect stageSelect = Find<StageSelect>();
 			Assert.Contains("normalStage/stageNoText: Stage 4\n", Show());
+			Assert.Contains("StageSelect/StageUnlockItem0/stageNo: Stage 8\n", Show());
+			Assert.Equal(MyPoolManager.HaveType.Have, MyPoolManager.Instance.GetMyPoolItemSave(MyPoolManager.ItemType.Cue, 2));
 			Assert.Same(Field<Sprite>(stageSelect, "starOffSprite"), Field<Image>(stageSelect, "star1").sprite);
 
 			stageSelect.SetStageData(1);
@@ -181,7 +181,7 @@ namespace Game.Tests
 		[Fact]
 		public void RankingsLoadAndARowOpensAProfile()
 		{
-			Server.Users["rival"] = new GameServer.UserRecord
+			lock (Server.Gate) Server.Users["rival"] = new GameServer.UserRecord
 			{
 				generateId = "rival", publicId = "p-rival", name = "Rival", starNum = 12,
 				save = new Dictionary<string, string> { { "playlog", "4_3_1_0_0_2&1_1" } },
@@ -210,8 +210,9 @@ namespace Game.Tests
 		[Fact]
 		public void RankingScrollMovesRowsPastTheEndToTheOtherEnd()
 		{
-			for (int i = 1; i <= 20; i++)
-				Server.Users["p" + i] = new GameServer.UserRecord { generateId = "p" + i, publicId = "p" + i, name = "Player" + i, starNum = 100 - i };
+			lock (Server.Gate)
+				for (int i = 1; i <= 20; i++)
+					Server.Users["p" + i] = new GameServer.UserRecord { generateId = "p" + i, publicId = "p" + i, name = "Player" + i, starNum = 100 - i };
 			ToMenu();
 			SaveData.Name = "Me";
 			Find<PracticeSelectManager>().SceneStageSelect();
@@ -253,7 +254,7 @@ namespace Game.Tests
 			ranking.SetName();
 			Assert.False(prompt.activeSelf);
 			Assert.Equal("Bob", SaveData.Name);
-			Until(() => Server.Users[Id].name == "Bob");
+			Until(() => OnServer(() => Server.Users[Id].name) == "Bob");
 		}
 
 		[Fact]
@@ -287,8 +288,7 @@ namespace Game.Tests
 			Find<PracticeSelectManager>().ScenePlaylog();
 			WaitScene("Playlog");
 
-			Dictionary<string, string> rows = UnityEngine.Object.FindObjectsOfType<PlaylogItem>().Where(i => i.name == "playlogItemMode8(Clone)")
-				.ToDictionary(i => Field<Text>(i, "titleText").text, i => Field<Text>(i, "numText").text);
+			Dictionary<string, string> rows = PlaylogRows("playlogItemMode8");
 			Assert.Equal(13, rows.Count);
 			Assert.Equal(new[] { "4", "3", "0.750", "3", "10.000", "20.000" },
 				new[] { "Games played", "Wins", "Win rate", "Longest win streak", "Turns per win", "Turns per loss" }.Select(k => rows[k]));
@@ -334,14 +334,14 @@ namespace Game.Tests
 			AchieveManager.SetAchieveSaveId(AchieveManager.AchieveType.Ball8, 1);
 			MainManager.Instance.Save(true);
 			string saved = null;
-			Until(() => Server.Users[Id].save.TryGetValue("save_data", out saved) && saved.StartsWith("42_"));
-			Dictionary<string, string> save = Server.Users[Id].save;
+			Until(() => OnServer(() => Server.Users[Id].save.TryGetValue("save_data", out saved)) && saved.StartsWith("42_"));
+			Dictionary<string, string> save = OnServer(() => new Dictionary<string, string>(Server.Users[Id].save));
 			Assert.Equal("3_2", save["stage_star"]);
 			Assert.Equal("0_0_0_1_0", save["achieve"]);
 			Assert.Equal(MyPoolManager.GetMyPoolItemSaveAll(), save["my_pool_item"]);
 			Assert.Equal(PlaylogManager.GetGetPlayLogSaveStringAll(), save["playlog"]);
 
-			Server.Users[Id].restore = true;
+			lock (Server.Gate) Server.Users[Id].restore = true;
 			SaveData.Coin = 1;
 			StageManager.StageStar = "";
 			AchieveManager.SetAchieveSaveId(AchieveManager.AchieveType.Ball8, 0);
@@ -350,7 +350,8 @@ namespace Game.Tests
 			Assert.Equal("3_2", StageManager.StageStar);
 			Assert.Equal(1, AchieveManager.GetAchieveSaveId(AchieveManager.AchieveType.Ball8));
 			WaitScene("Title");
-			Assert.False(Server.Users[Id].restore);
+			Assert.False(OnServer(() => Server.Users[Id].restore));
+			WaitScene("PracticeSelect");
 		}
 
 		[Fact]
@@ -396,7 +397,7 @@ namespace Game.Tests
 			Session.Run("set SecondRateDialog.inputField.text Too hard");
 			dialog.DialogPositive2();
 			Until(() => Requested("/FeedBack/Send"));
-			lock (Server.Requests) Assert.Equal("Too hard", Server.Requests.Last(r => r.Key == "/FeedBack/Send").Value["comment"]);
+			Assert.Equal("Too hard", OnServer(() => Server.Requests.Last(r => r.Key == "/FeedBack/Send").Value["comment"]));
 		}
 
 		[Fact]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,8 +11,6 @@ namespace Game.Tests
 		CueController Cue { get { return Find<CueController>(); } }
 		GameManager Rules { get { return Find<GameManager>(); } }
 		bool MyTurn { get { return ServerController.serverController.isMyQueue; } }
-
-		bool Requested(string path) { lock (Server.Requests) return Server.Requests.Any(r => r.Key == path); }
 
 		/// <summary>The player's shot; the physics delivers the events, then the balls come to rest.</summary>
 		void Shot(params string[] events)
@@ -88,28 +87,36 @@ namespace Game.Tests
 			Assert.Equal(MyPoolManager.HaveType.Have, MyPoolManager.Instance.GetMyPoolItemSave(MyPoolManager.ItemType.Cue, 2));
 			Assert.Equal(1, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Stage, PlaylogManager.Type.WinCount));
 			Until(() => Requested("/history/InsertHstPlay") && Requested("/Star/SetStar"));
-			lock (Server.Requests) Assert.Contains(Server.Requests, r => r.Key == "/history/InsertHstItem" && r.Value["item_type"] == "1000");
+			Assert.True(OnServer(() => Server.Requests.Any(r => r.Key == "/history/InsertHstItem" && r.Value["item_type"] == "1000")));
 		}
 
 		[Fact]
-		public void ADailyClearKeepsTheBestScoreAndSendsIt()
+		public void ADailyClearKeepsTheBestScoreAndSendsItAndARedBallAddsAMove()
 		{
 			ToMenu();
 			Find<PracticeSelectManager>().SceneStageSelect();
 			WaitScene("StageSelect");
 			Until(() => StageManager.DailyStageList.Count == 3);
 			Find<StageSelect>().SetDaily(true);
+			UnityEngine.Object.FindObjectsOfType<DailyStageButton>()[2].Tap();
 			Find<StageSelect>().Play();
 			WaitScene("Game");
-			Assert.Equal("Stage 1", Label(Cue, "dStageNo"));
+			Assert.Equal("Stage 3", Label(Cue, "dStageNo"));
 
-			Shot("hit Ball_0 StageBall_0", "pocket StageBall_0 Hole1", "pocket StageBall_1 Hole3");
+			Shot("hit Ball_0 StageBall_0", "pocket StageBall_0 Hole1", "pocket StageBall_3 Hole2");
+			Assert.Equal(4, Cue.moveNumCurrent);
+			Shot("hit Ball_0 StageBall_1", "pocket StageBall_1 Hole1", "pocket StageBall_2 Hole3");
 			Until(() => Find<StageResult>() != null);
-			Assert.Equal(Cue.score, StageManager.GetDailyScore());
-			Assert.Equal(1, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Daily, PlaylogManager.Type.FirstClearCount));
+			int best = Cue.score;
+			Assert.Equal(best, StageManager.GetDailyScore());
 			Until(() => Requested("/DailyStage/SetDailyStageScore"));
-			Engine.Frame();
-			Assert.Equal(Cue.score, Server.Users[MainManager.User.GenerateId].dailyScores[Server.DailyEventId][1]);
+
+			StageManager.JsonSetDailyStageScore(best - 100);
+			Assert.Equal(best, StageManager.GetDailyScore());
+			Assert.Equal(1, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Daily, PlaylogManager.Type.FirstClearCount));
+			Until(() => OnServer(() => Server.Requests.Count(r => r.Key == "/DailyStage/SetDailyStageScore")) == 2);
+			Assert.Equal(best.ToString(), OnServer(() => Server.Requests.Last(r => r.Key == "/DailyStage/SetDailyStageScore").Value["score"]));
+			Assert.Equal(best, OnServer(() => Server.Users[MainManager.User.GenerateId].dailyScores[Server.DailyEventId][3]));
 			Assert.Equal("", StageManager.StageStar);
 		}
 
@@ -123,8 +130,10 @@ namespace Game.Tests
 			Cue.cueBallPivot.SetPivot(0f, 5f);
 			Assert.Equal(new Vector2(0f, 1f), Cue.rotationDisplacement);
 			Assert.True(Cue.cueRotation.localPosition.y > 0f);
+			Vector3 apart = GameObject.Find("Ball_15").transform.position;
 
 			Shot("hit Ball_0 Ball_1", "hit Ball_2 wall");
+			Assert.Equal(apart, GameObject.Find("Ball_15").transform.position);
 			Assert.Equal(elevation.slider.minValue, elevation.slider.Value);
 			Assert.Equal(Vector3.zero, Cue.cueBallPivot.transform.localPosition);
 		}
@@ -173,10 +182,18 @@ namespace Game.Tests
 			Assert.True(MyTurn);
 			Assert.Equal("CPU  potted the cue ball\nYou have ball in hand", Label(Rules, "gameInfoErrorLabel"));
 			Assert.False(Cue.cueFSMController.inMove);
+
+			Shot("hit Ball_0 Ball_1", "pocket Ball_1 Hole1");
+			GameManager.GoHomePoolMaster();
+			WaitScene("PracticeSelect");
+			Find<PracticeSelectManager>().ScenePlaylog();
+			WaitScene("Playlog");
+			Dictionary<string, string> rows = PlaylogRows("playlogItemMode8");
+			Assert.Equal(new[] { "1.000", "0.500", "0.333" }, new[] { "Balls pocketed per break", "Balls pocketed per shot", "Foul rate" }.Select(k => rows[k]));
 		}
 
 		[Fact]
-		public void EightBallTheEightLosesTooEarlyAndWinsLast()
+		public void EightBallTheEightLosesTooEarlyAndWinsLastOrOnALegalBreak()
 		{
 			ToTable(true, true);
 			Shot("hit Ball_0 Ball_1", "hit Ball_2 wall", "hit Ball_4 wall", "hit Ball_5 wall", "hit Ball_9 wall", "pocket Ball_3 Hole1");
@@ -197,15 +214,25 @@ namespace Game.Tests
 			Assert.Equal(1, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Ball8, PlaylogManager.Type.WinCount));
 			Assert.Equal(1, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Ball8, PlaylogManager.Type.BreakRunOut));
 			Until(() => Requested("/history/InsertHstPlay"));
+
+			Player1Breaks();
+			Find<FreeResult>().PlayAgain();
+			WaitScene("Game");
+			Shot("hit Ball_0 Ball_1", "hit Ball_2 wall", "hit Ball_4 wall", "hit Ball_5 wall", "hit Ball_9 wall", "pocket Ball_8 Hole3");
+			Until(() => Find<FreeResult>() != null);
+			Assert.Equal("YOU WIN", Label(Find<FreeResult>(), "resultText"));
+			Assert.Equal(1, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Ball8, PlaylogManager.Type.BreakAce));
 		}
 
 		[Fact]
-		public void NineBallOnOneDeviceTheLowestFirstTurnsAlternateAndTheNineWins()
+		public void NineBallOnOneDeviceTheLowestFirstBallInHandAfterAFoulAndTheNineWins()
 		{
 			ToTable(false, false);
 			Assert.Equal(1, Cue.nowBallId);
 			Shot("hit Ball_0 Ball_2", "hit Ball_2 wall");
 			Assert.False(MyTurn);
+			Assert.Equal("You hit the wrong ball first\nPlayer 2 has ball in hand", Label(Rules, "gameInfoErrorLabel"));
+			Assert.False(Cue.cueFSMController.inMove);
 
 			Shot("hit Ball_0 Ball_1", "hit Ball_1 wall");
 			Assert.True(MyTurn);
