@@ -19,6 +19,12 @@ namespace Game.Tests
 			Rest(events);
 		}
 
+		/// <summary>A break that strikes Ball_1 first and drives four object balls to a cushion, with the given events.</summary>
+		void LegalBreak(params string[] events)
+		{
+			Shot(new[] { "hit Ball_0 Ball_1", "hit Ball_2 wall", "hit Ball_4 wall", "hit Ball_5 wall", "hit Ball_9 wall" }.Concat(events).ToArray());
+		}
+
 		void Rest(params string[] events)
 		{
 			Assert.False(Cue.cueDisp);
@@ -166,7 +172,7 @@ namespace Game.Tests
 		public void EightBallAssignsGroupsGivesBallInHandAndTheCpuShoots()
 		{
 			ToTable(true, true);
-			Shot("hit Ball_0 Ball_1", "hit Ball_2 wall", "hit Ball_4 wall", "hit Ball_5 wall", "hit Ball_9 wall", "pocket Ball_3 Hole1");
+			LegalBreak("pocket Ball_3 Hole1");
 			Assert.False(Rules.tableIsOpened);
 			Assert.Equal(1, Rules.ballType);
 			Assert.True(MyTurn);
@@ -196,7 +202,7 @@ namespace Game.Tests
 		public void EightBallTheEightLosesTooEarlyAndWinsLastOrOnALegalBreak()
 		{
 			ToTable(true, true);
-			Shot("hit Ball_0 Ball_1", "hit Ball_2 wall", "hit Ball_4 wall", "hit Ball_5 wall", "hit Ball_9 wall", "pocket Ball_3 Hole1");
+			LegalBreak("pocket Ball_3 Hole1");
 			Shot("hit Ball_0 Ball_8", "pocket Ball_8 Hole1");
 			Until(() => Find<FreeResult>() != null);
 			Assert.Equal("YOU LOSE", Label(Find<FreeResult>(), "resultText"));
@@ -218,7 +224,7 @@ namespace Game.Tests
 			Player1Breaks();
 			Find<FreeResult>().PlayAgain();
 			WaitScene("Game");
-			Shot("hit Ball_0 Ball_1", "hit Ball_2 wall", "hit Ball_4 wall", "hit Ball_5 wall", "hit Ball_9 wall", "pocket Ball_8 Hole3");
+			LegalBreak("pocket Ball_8 Hole3");
 			Until(() => Find<FreeResult>() != null);
 			Assert.Equal("YOU WIN", Label(Find<FreeResult>(), "resultText"));
 			Assert.Equal(1, PlaylogManager.GetPlayLogSave(PlaylogManager.GameMode.Ball8, PlaylogManager.Type.BreakAce));
