@@ -49,6 +49,7 @@ public class AdLoading : AdEventBase
             return;
         }
         
+        adReady = false;
         StartCoroutine(ShowAd());
     }
 

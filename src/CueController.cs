@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using CF.Json;
 using UnityEngine.UI;
 
@@ -2040,7 +2041,7 @@ public class CueController : MonoBehaviour
 					}else if (gameManager.firstHitBall && !gameManager.firstHitBall.isBlack && gameManager.afterOtherRemainedBlackBall && gameManager.ballType == gameManager.firstHitBall.ballType)
 					{
 						gameManager.HideGameInfoError();
-						gameManager.ShowGameInfoError(ServerController.serverController.otherNetworkPlayer + " need to hit a " + (gameManager.ballType == -1 ? "solid" : "striped") + " or black ball", 5f, isMyQueue);
+						gameManager.ShowGameInfoError(ServerController.serverController.otherName + " need to hit a " + (gameManager.ballType == -1 ? "solid" : "striped") + " or black ball", 5f, isMyQueue);
 					}
 				}
 				if (!ServerController.serverController || MenuControllerGenerator.controller.playWithAI || MenuControllerGenerator.controller.hotseat || ServerController.serverController.isMyQueue)
@@ -2163,7 +2164,7 @@ public class CueController : MonoBehaviour
 		string ballsPos = string.Empty;
 		foreach(BallController item in ballControllers)
 		{
-			ballsPos += item.id + "(" + item.transform.position.x + "," + item.transform.position.y + "," + item.transform.position.z + ")";
+			ballsPos += item.id + "(" + item.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + item.transform.position.y.ToString(CultureInfo.InvariantCulture) + "," + item.transform.position.z.ToString(CultureInfo.InvariantCulture) + ")";
 		}
 		return ballsPos;
 	}
@@ -2273,7 +2274,7 @@ public class CueController : MonoBehaviour
 
 	private void SetCamera2DTransform()
 	{
-		centre.transform.position = centreDefPos;
+		centre.transform.localPosition = centreDefPos;
 		camera3D.transform.localPosition = camera3DDefPos2D;
 		rotator.transform.localEulerAngles =  Vector3.zero;
 		shotMode = false;

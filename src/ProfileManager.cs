@@ -65,8 +65,8 @@ public class ProfileManager : MonoBehaviour {
 		}
 
 		medalImage.gameObject.SetActive(medalSprite != null);
-		// A missing medal hides the meter too, overriding the threshold check above.
-		meterObject.SetActive(medalSprite != null);
+		// A missing medal hides the meter too.
+		meterObject.SetActive(reach > 0 && medalSprite != null);
 		
 		gameObject.SetActive(true);
 	}

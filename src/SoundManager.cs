@@ -77,9 +77,8 @@ public class SoundManager : MonoBehaviour
             set
             {
                 BgmSource.mute = value;
-                // Unlike the other setters this one does not call PlayerPrefs.Save, so the value
-                // is only on disk after a later save.
                 PlayerPrefs.SetInt(BgmKey, value ? 1 : 0);
+                PlayerPrefs.Save();
             }
         }
 
@@ -197,7 +196,7 @@ public class SoundManager : MonoBehaviour
         {
             // One SE source is built per pool clip and named after it, so the same clip can't
             // overlap itself and each name maps to one source.
-            if (Instance._seSources == null)
+            if (Instance._seSources == null || Instance._seSources.Length == 0)
             {
                 if (Instance._seParent == null)
                 {

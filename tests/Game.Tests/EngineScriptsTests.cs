@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -57,6 +58,14 @@ namespace Game.Tests
 			Assert.True(SoundManager.Mute.Se);
 			SoundManager.Initialize();
 			Assert.All(SoundManager.SeSources, s => Assert.True(s.mute));
+
+			// A manager placed in a scene gets its serialized SE array from the engine's loader as an empty array.
+			Object.Destroy(Find<SoundManager>().gameObject);
+			Engine.Frame();
+			Engine.Build(new[] { typeof(SoundManager) },
+				roots => typeof(SoundManager).GetField("_seSources", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(roots[0], new AudioSource[0]));
+			SoundManager.PlaySe("shot");
+			Assert.True(SoundManager.SeSources.Single(s => s.name == "shot").isPlaying);
 		}
 
 		[Fact]

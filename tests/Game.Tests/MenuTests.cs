@@ -185,7 +185,7 @@ namespace Game.Tests
 			{
 				generateId = "rival", publicId = "p-rival", name = "Rival", starNum = 12,
 				save = new Dictionary<string, string> { { "playlog", "4_3_1_0_0_2&1_1" } },
-				dailyScores = { { Server.DailyEventId, new Dictionary<int, int> { { 1, 2500 } } } },
+				dailyScores = { { Server.DailyEventId, new Dictionary<int, int> { { 1, 3500 } } } },
 			};
 			ToMenu();
 			SaveData.Name = "Me";
@@ -204,7 +204,13 @@ namespace Game.Tests
 
 			Until(() => StageManager.DailyEventId > 0);
 			ranking.ShowDailyRanking(true);
-			Until(() => RankingRow("Rival") != null && Field<Text>(RankingRow("Rival"), "scoreText").text == "2500");
+			Until(() => RankingRow("Rival") != null && Field<Text>(RankingRow("Rival"), "scoreText").text == "3500");
+			// Past every medal's points the top medal shows, and with no next medal no meter.
+			Field<List<Sprite>>(RankingRow("Rival"), "medalSpriteList").AddRange(new[] { new Sprite(), new Sprite(), new Sprite() });
+			RankingRow("Rival").Tap();
+			Until(() => Field<Text>(profile, "scoreText").text == "3500");
+			Assert.True(Field<Image>(profile, "medalImage").gameObject.activeSelf);
+			Assert.False(Field<GameObject>(profile, "meterObject").activeSelf);
 		}
 
 		[Fact]

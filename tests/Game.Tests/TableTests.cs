@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -172,6 +174,14 @@ namespace Game.Tests
 		public void EightBallAssignsGroupsGivesBallInHandAndTheCpuShoots()
 		{
 			ToTable(true, true);
+			// The positions sent to the other player keep three numbers a ball on a device whose decimals take a comma.
+			CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+			comma.NumberFormat.NumberDecimalSeparator = ",";
+			CultureInfo.CurrentCulture = comma;
+			MatchCollection balls = Regex.Matches(Cue.GetAllBallsPositions(), @"\(([^)]*)\)");
+			CultureInfo.CurrentCulture = culture;
+			Assert.Equal(16, balls.Count);
+			Assert.All(balls, b => Assert.Equal(3, b.Groups[1].Value.Split(',').Length));
 			LegalBreak("pocket Ball_3 Hole1");
 			Assert.False(Rules.tableIsOpened);
 			Assert.Equal(1, Rules.ballType);
