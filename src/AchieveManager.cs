@@ -78,7 +78,7 @@ public class AchieveManager : MonoBehaviour {
 			if(MyPoolManager.Instance.AddMyPoolItemWithHaveCheck(achieve.itemId)){
 				MyPoolManager.MstMyPoolItem mstMyPoolItem = MyPoolManager.Instance.GetMstPoolItem(achieve.itemId);
 				if(mstMyPoolItem.id > 0){
-					MainManager.InsertHstItem((MainManager.ItemType)(1000+(int)mstMyPoolItem.itemType), MainManager.GetPlace.GetAchieve, SaveData.Coin, SaveData.Coin, mstMyPoolItem.itemId);
+					MainManager.InsertHstItem(MainManager.ItemType.Cue + (int)mstMyPoolItem.itemType, MainManager.GetPlace.GetAchieve, SaveData.Coin, SaveData.Coin, mstMyPoolItem.itemId);
 				}
 			}
 			break;

@@ -570,7 +570,7 @@ public class MainManager : MonoBehaviour, CF.Purchase.IPurchaseListener
     {
         // Preloads a reward video only while lives are below 10 and no ad is loaded, so an ad is
         // requested again each frame until load turns true.
-        if (adVideo == null || SaveData.Life >= 10 || adVideo.load)
+        if (adVideo == null || SaveData.Life >= SaveData.LifeNum || adVideo.load)
         {
             return;
         }
@@ -647,12 +647,12 @@ public class MainManager : MonoBehaviour, CF.Purchase.IPurchaseListener
         int life = 0;
 
         // At 10 or more lives life stays 0, so notification 1 is not scheduled.
-        if (10 > SaveData.Life)
+        if (SaveData.LifeNum > SaveData.Life)
         {
             // Time until lives are full: what remains on the current refill timer plus 1200
             // seconds for each further missing life. Example: Life 7, LifeTimeFloat 300 gives 300
             // + (10 - 7 - 1) * 1200 = 2700 seconds.
-            life = (int)SaveData.LifeTimeFloat + (10 - SaveData.Life - 1) * 1200;
+            life = (int)SaveData.LifeTimeFloat + (SaveData.LifeNum - SaveData.Life - 1) * (int)SaveData.LifeTimeMax;
         }
 
         if (life > 0)
