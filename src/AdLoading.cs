@@ -85,7 +85,7 @@ public class AdLoading : AdEventBase
 
     public override void OnAdFailedToLoad(params object[] args)
     {
-       adFinishAction = new Action(AdFinishAction);
+       adFinishAction = AdFinishAction;
     }
 
     public override void OnAdOpening(params object[] args)
@@ -94,7 +94,7 @@ public class AdLoading : AdEventBase
 
     public override void OnAdClosed(params object[] args)
     {
-        adFinishAction = new Action(AdFinishAction);
+        adFinishAction = AdFinishAction;
     }
 
     public override void OnAdLeavingApplication(params object[] args)

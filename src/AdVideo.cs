@@ -61,7 +61,6 @@ public class AdVideo : AdEventBase
 
         adLancher.ShowAd();
         // Replaces any earlier reward action still pending.
-        this.adRewardAction = null;
         this.adRewardAction = adRewardAction;
     }
 

@@ -637,7 +637,7 @@ public class CueController : MonoBehaviour
 			float deltaX = deltaPositions[i].x;
 			float deltaZ = deltaPositions[i].y;
 			Vector3 ballPos  = i==0? mainBallPoint.position : (firstBallPoint.position + new Vector3(deltaX * Mathf.Sqrt(Mathf.Pow(2f * distance, 2f) - Mathf.Pow(distance, 2f)), 0f ,deltaZ * distance));
-			ball = (BallController)Instantiate(ballControllerPrefab);
+			ball = Instantiate(ballControllerPrefab);
 			ball.transform.position = ballPos;
 			ball.transform.parent = ballsParent;
 			BodyInitializer bodyInitializer = ball.gameObject.AddComponent< BodyInitializer >();
@@ -780,7 +780,7 @@ public class CueController : MonoBehaviour
 			float deltaZ = stageData.ballList[i].y;
 			float deltaX = stageData.ballList[i].x;
 			Vector3 ballPos  = GetBallPos(ballCenter, newBallRadius, deltaZ, deltaX);
-			ball = (BallController)Instantiate(ballControllerPrefab);
+			ball = Instantiate(ballControllerPrefab);
 			ball.transform.position = ballPos;
 			ball.transform.parent = ballsParent;
 			ball.name = "StageBall_" + i;

@@ -90,7 +90,7 @@ public class MainManager : MonoBehaviour, CF.Purchase.IPurchaseListener
 
     private void InitializeFirebase(string userId)
     {
-        System.Action initialize = new System.Action(() =>
+        System.Action initialize = () =>
         {
             Firebase.Analytics.FirebaseAnalytics.SetAnalyticsCollectionEnabled(true);
             Firebase.Analytics.FirebaseAnalytics.SetUserProperty
@@ -100,7 +100,7 @@ public class MainManager : MonoBehaviour, CF.Purchase.IPurchaseListener
                 );
             Firebase.Analytics.FirebaseAnalytics.SetUserId(userId);
             Firebase.Analytics.FirebaseAnalytics.LogEvent(Firebase.Analytics.FirebaseAnalytics.EventLogin);
-        });
+        };
 
         Firebase.DependencyStatus dependencyStatus = Firebase.FirebaseApp.CheckDependencies();
 

@@ -385,7 +385,7 @@ public class PlaylogManager : MonoBehaviour {
 	}
 	private void CreatePlaylogItem(string title, string num, PlaylogItem playlogItem, List<PlaylogItem> playlogItemList)
 	{
-		PlaylogItem item = Instantiate(playlogItem) as PlaylogItem;
+		PlaylogItem item = Instantiate(playlogItem);
 		// Copies the template's local transform under the same parent; every clone lands at the
 		// same spot, so a layout component on the parent is what spaces the rows.
 		item.transform.parent = playlogItem.transform.parent;

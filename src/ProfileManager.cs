@@ -61,7 +61,7 @@ public class ProfileManager : MonoBehaviour {
 		
 		if (meterObject.activeSelf)
 		{
-			meterImage.fillAmount = (float)point / (float)reach;
+			meterImage.fillAmount = (float)point / reach;
 		}
 
 		medalImage.gameObject.SetActive(medalSprite != null);

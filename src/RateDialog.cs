@@ -83,8 +83,7 @@ public class RateDialog : MonoBehaviour
 	/// </summary>
 	public void RateNeutral()
 	{
-		bool modeStage = StageManager.ModeStage;
-		if (modeStage) {
+		if (StageManager.ModeStage) {
 			SaveData.AppRateCountStage = 0;
 			SecondRateDialog.SecondAppRateStageFlg = 0;
 		} else {
