@@ -764,9 +764,9 @@ public class CueController : MonoBehaviour
 		ballRadius = 0.5f * ballControllerPrefab.transform.lossyScale.x;
 		float newBallRadius = ballRadius + ballsDistance;
 
-		BallController ball00 = startBallControllers[0];
-		ball00.transform.position = GetBallPos(ballCenter, newBallRadius, stageData.mainBall.y, stageData.mainBall.x);
-		BodyInitializer bodyInitializer = ball00.gameObject.AddComponent< BodyInitializer >();
+		BallController mainBall = startBallControllers[0];
+		mainBall.transform.position = GetBallPos(ballCenter, newBallRadius, stageData.mainBall.y, stageData.mainBall.x);
+		BodyInitializer bodyInitializer = mainBall.gameObject.AddComponent< BodyInitializer >();
 		bodyInitializer.ball = true;
 		bodyInitializer.InitializeBodies();
 
@@ -1175,28 +1175,28 @@ public class CueController : MonoBehaviour
 		bool setOut7 = false;
 		for(int i = ballRandomList.Count - 1; i >= 0; i--)
 		{
-			int level = UnityEngine.Random.Range(0, ballRandomList.Count);
-			BallController item = ballRandomList[level];
-			ballRandomList.RemoveAt(level);
+			int ballIndex = UnityEngine.Random.Range(0, ballRandomList.Count);
+			BallController item = ballRandomList[ballIndex];
+			ballRandomList.RemoveAt(ballIndex);
 			if(item == null){continue;}
 			Vector3 pos = Vector3.zero;
 			if(item.id < 8 && setIn7 == false)
 			{
 				setIn7 = true;
-				int selectLevel = UnityEngine.Random.Range(0, posUpCornerList.Count);
-				pos = posUpCornerList[selectLevel];
-				posUpCornerList.RemoveAt(selectLevel);
+				int posIndex = UnityEngine.Random.Range(0, posUpCornerList.Count);
+				pos = posUpCornerList[posIndex];
+				posUpCornerList.RemoveAt(posIndex);
 			}else if(item.id > 8 && setOut7 == false)
 			{
 				setOut7 = true;
-				int selectLevel = UnityEngine.Random.Range(0, posUpCornerList.Count);
-				pos = posUpCornerList[selectLevel];
-				posUpCornerList.RemoveAt(selectLevel);
+				int posIndex = UnityEngine.Random.Range(0, posUpCornerList.Count);
+				pos = posUpCornerList[posIndex];
+				posUpCornerList.RemoveAt(posIndex);
 			}else
 			{
-				int selectLevel = UnityEngine.Random.Range(0, posList.Count);
-				pos = posList[selectLevel];
-				posList.RemoveAt(selectLevel);
+				int posIndex = UnityEngine.Random.Range(0, posList.Count);
+				pos = posList[posIndex];
+				posList.RemoveAt(posIndex);
 				
 			}
 			item.transform.position = pos;
@@ -1255,14 +1255,14 @@ public class CueController : MonoBehaviour
 
 		for(int i = ballRandomList.Count - 1; i >= 0; i--)
 		{
-			int level = UnityEngine.Random.Range(0, ballRandomList.Count);
-			BallController item = ballRandomList[level];
-			ballRandomList.RemoveAt(level);
+			int ballIndex = UnityEngine.Random.Range(0, ballRandomList.Count);
+			BallController item = ballRandomList[ballIndex];
+			ballRandomList.RemoveAt(ballIndex);
 			if(item == null){continue;}
 			Vector3 pos = Vector3.zero;
-			int selectLevel = UnityEngine.Random.Range(0, posList.Count);
-			pos = posList[selectLevel];
-			posList.RemoveAt(selectLevel);
+			int posIndex = UnityEngine.Random.Range(0, posList.Count);
+			pos = posList[posIndex];
+			posList.RemoveAt(posIndex);
 			item.transform.position = pos;
 			BodyInitializer bodyInitializer = item.gameObject.GetComponent< BodyInitializer >();
 			bodyInitializer.ball = true;
