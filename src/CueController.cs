@@ -2323,7 +2323,7 @@ public class CueController : MonoBehaviour
 		SetReverse(modeShotButton.gameObject, left);
 		SetReverse(cameraCircularSlider.gameObject, !left);
 		SetReverse(cameraRotationImage.gameObject, !left);
-		bool shotImage = (modeShotButton.sprite == modeShotImage || modeShotButton.sprite == modeShotImageL)? true : false;
+		bool shotImage = modeShotButton.sprite == modeShotImage || modeShotButton.sprite == modeShotImageL;
 		SetModeShotButtonImage(shotImage);
 	}
 

@@ -72,7 +72,7 @@ public class SoundManager : MonoBehaviour
             {
                 // Only a stored 1 counts as muted; a missing key reads as 0, so sound starts
                 // unmuted.
-                return PlayerPrefs.GetInt(BgmKey, 0) == 1 ? true : false;
+                return PlayerPrefs.GetInt(BgmKey, 0) == 1;
             }
             set
             {
@@ -86,7 +86,7 @@ public class SoundManager : MonoBehaviour
         {
             get
             {
-                return PlayerPrefs.GetInt(SeKey, 0) == 1 ? true : false;
+                return PlayerPrefs.GetInt(SeKey, 0) == 1;
             }
             set
             {

@@ -89,7 +89,7 @@ public class StageResult : MonoBehaviour
 		SoundManager.Volume.Bgm = 0.2f;
 
 		// Passes 0 on clear and 1 on failure.
-		secondRateDialog.RateCheck((clear == true)? 0:1 );//クリア時:0| 
+		secondRateDialog.RateCheck(clear ? 0 : 1);//クリア時:0| 
 	}
 
 	/// <summary>
